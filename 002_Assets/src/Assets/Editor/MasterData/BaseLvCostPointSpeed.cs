@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Text;
+
+public class BaseLvCostPointSpeed : IMasterData {
+
+	public struct Data{
+		public int level;
+		public int next_exp;
+		public int get_money_init;
+		public int get_money_levelup;
+	};
+	
+	public const string FILE_NAME = "BaseLvCostPointSpeed";
+	private static BaseLvCostPointSpeed sInstance;
+	private List<Data> mList;
+	
+	public static int Length {
+		get
+		{
+			return sInstance.mList.Count;
+		}
+	}
+	
+	public BaseLvCostPointSpeed(){}
+	
+	public static BaseLvCostPointSpeed GetInstance()
+	{
+		if (sInstance == null){
+			sInstance = new BaseLvCostPointSpeed();
+			Debug.Log("Instance is Null " + sInstance);
+		}
+		return sInstance;
+	}
+	
+	public void LoadFromJSON(string iJsonString)
+	{
+		if (sInstance == null)
+		{
+			sInstance = new BaseLvCostPointSpeed();
+		}
+		if (sInstance.mList == null)
+		{
+			sInstance.mList = new List<Data>();
+		}
+		
+		JSONObject jsonObj = new JSONObject(iJsonString);
+		sInstance.mList.Clear ();
+		
+		for(int i = 0; i < jsonObj.Count(); i++){
+			sInstance.mList.Add(ParseJsonToData(jsonObj[i]));
+		}
+		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(iJsonString);
+		AssetManager.SaveLocalMasterData(bytes, FILE_NAME);
+	}
+	
+	public void LoadLocalData()
+	{
+		if (sInstance == null)
+		{
+			sInstance = new BaseLvCostPointSpeed();
+		}
+		
+		if (sInstance.mList == null)
+		{
+			sInstance.mList = new List<Data>();
+		}
+		string jsonString = AssetManager.LoadLocalMasterData(FILE_NAME);
+		
+		JSONObject jsonObj = new JSONObject(jsonString);
+		sInstance.mList.Clear ();
+		for(int i = 0; i < jsonObj.Count(); i++){
+			Data setData = ParseJsonToData(jsonObj[i]);
+			mList.Add(setData);
+		}
+	}
+	
+	private static Data ParseJsonToData(JSONObject j)
+	{
+		Data data = new Data();
+		data.level = int.Parse(j.GetField("level").ToString());
+		data.next_exp = int.Parse(j.GetField("next_exp").ToString());
+		data.get_money_init = int.Parse(j.GetField("get_money_init").ToString());
+		data.get_money_levelup = int.Parse(j.GetField("get_money_levelup").ToString());
+		return data;
+	}	
+	public static Data Get(int id){
+		Data data = new Data();
+		for(int i=Length-1;i>=0;i--){
+			if(sInstance.mList[i].level == id)
+			{
+				data= sInstance.mList[i];
+			}
+		}
+		return data;
+	}
+	
+	
+
+	public string GetName()
+	{
+		return FILE_NAME;
+	}
+
+	
+	public void Delete()
+	{
+		if (mList != null)
+		{
+			mList.Clear();
+		}
+	}
+	
+}

@@ -1,0 +1,110 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Text;
+
+public class BaseLvProductSpeed : IMasterData {
+
+	public struct Data{
+		public int level;
+		public int next_exp;
+		public int product_speed;
+	};
+	
+	public const string FILE_NAME = "BaseLvProductSpeed";
+	private static BaseLvProductSpeed sInstance;
+	private List<Data> mList;
+	
+	public static int Length {
+		get
+		{
+			return sInstance.mList.Count;
+		}
+	}
+	
+	public BaseLvProductSpeed(){}
+	
+	public static BaseLvProductSpeed GetInstance()
+	{
+		if (sInstance == null){
+			sInstance = new BaseLvProductSpeed();
+			Debug.Log("Instance is Null " + sInstance);
+		}
+		return sInstance;
+	}
+	
+	public void LoadFromJSON(string iJsonString)
+	{
+		if (sInstance == null)
+		{
+			sInstance = new BaseLvProductSpeed();
+		}
+		if (sInstance.mList == null)
+		{
+			sInstance.mList = new List<Data>();
+		}
+		
+		JSONObject jsonObj = new JSONObject(iJsonString);
+		sInstance.mList.Clear ();
+		
+		for(int i = 0; i < jsonObj.Count(); i++){
+			sInstance.mList.Add(ParseJsonToData(jsonObj[i]));
+		}
+		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(iJsonString);
+		AssetManager.SaveLocalMasterData(bytes, FILE_NAME);
+	}	
+	
+	public void LoadLocalData()
+	{
+		if (sInstance == null)
+		{
+			sInstance = new BaseLvProductSpeed();
+		}
+		
+		if (sInstance.mList == null)
+		{
+			sInstance.mList = new List<Data>();
+		}
+		string jsonString = AssetManager.LoadLocalMasterData(FILE_NAME);
+		
+		JSONObject jsonObj = new JSONObject(jsonString);
+		sInstance.mList.Clear ();
+		for(int i = 0; i < jsonObj.Count(); i++){
+			Data setData = ParseJsonToData(jsonObj[i]);
+			sInstance.mList.Add(setData);	
+		}
+	}
+
+	private static Data ParseJsonToData(JSONObject j)
+	{
+		Data data = new Data();
+		data.level = int.Parse(j.GetField("level").ToString());
+		data.next_exp = int.Parse(j.GetField("next_exp").ToString());
+		data.product_speed = int.Parse(j.GetField("product_speed").ToString());
+		return data;
+	}	
+	public static Data Get(int id){
+		Data data = new Data();
+		for(int i=Length-1;i>=0;i--){
+			if(sInstance.mList[i].level == id)
+			{
+				data= sInstance.mList[i];
+			}
+		}
+		return data;
+	}
+	
+	
+
+	public string GetName()
+	{
+		return FILE_NAME;
+	}	
+	
+	public void Delete()
+	{
+		if (mList != null)
+		{
+			mList.Clear();
+		}
+	}	
+}

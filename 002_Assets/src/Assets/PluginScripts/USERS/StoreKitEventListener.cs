@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Prime31
+{
+	public class StoreKitEventListener : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IAbilityDragAreadDelegate
+{
+    void OnChangePointer(Vector2 position);
+    void OnExitPointer();
+}
