@@ -50,6 +50,7 @@ public class ItemData : IMasterData
 	public enum		Kind
 	{
 		// アイテム(Kind = 0 ~ 6)
+		Item					= 0,
 		BattleBomMax			= ItemCategory.BattleBomMax		- ItemCategory.Items - 1, // 爆弾最大本数引上げ
 		BattleApLvMax			= ItemCategory.BattleApLvMax		- ItemCategory.Items - 1, // APレベルMAX
 		BattleNoCostStart		= ItemCategory.BattleNoCostStart	- ItemCategory.Items - 1, // 戦闘開始時のコスト消費なし

@@ -254,11 +254,11 @@ public class ModalBonusGet : ModalBase
 	private void SetCharaGetID( int unit_id, int kind )
 	{
 		int item = kind + 7;
-		if( item == (int)ItemData.Kind.Chara01 )
+		if( item == (int)ItemData.Kind.NormalUnit )
 		{
 			GlobalData.Get().unit_data[ unit_id ].get_id = GlobalData.Get().DummyGetID;
 		}
-		else if( item == (int)ItemData.Kind.Chara02 )
+		else if( item == (int)ItemData.Kind.RareUnit )
 		{
 			GlobalData.Get().rare_unit_data[ unit_id ].get_id = GlobalData.Get().DummyGetID;
 		}

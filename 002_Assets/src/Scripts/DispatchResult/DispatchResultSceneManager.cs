@@ -619,7 +619,7 @@ public class DispatchResultSceneManager : MonoBehaviour
 				{
 					SoundManager.Instance.playSe(SoundManager.SE.BATTLE_LOSE);
 				}
-				SoundManager.Instance.playBgm(SoundManager.BGM.MAP, 7);
+				SoundManager.Instance.playBgm(SoundManager.BGM.MAIN, 7);
 
 				mEndEffect.gameObject.SetActive(true);
 				mEndEffect.EffectStart();

@@ -289,8 +289,8 @@ public class GachaSceneManager : MonoBehaviour {
 			if(GlobalData.Get().normal_gacha_maintenance == false)
 			{
 				GachaUIList.GachaKind kind =
-					(data.gacha_type == (int)(GachaData.Type.Normal)) ? (GachaUIList.GachaKind.Old) :
-					(data.gacha_type == (int)(GachaData.Type.Rare)) ? (GachaUIList.GachaKind.Pickup) : (GachaUIList.GachaKind.Event);
+					(data.gacha_type == (int)(GachaData.Type.Normal)) ? (GachaUIList.GachaKind.Normal) :
+					(data.gacha_type == (int)(GachaData.Type.Rare)) ? (GachaUIList.GachaKind.Rare) : (GachaUIList.GachaKind.Event);
 				if(data.gacha_type == (int)(GachaData.Type.Ticket))
 					kind = GachaUIList.GachaKind.Ticket;
 				uiList.AddUI(kind, data.gacha_id);

@@ -27,6 +27,13 @@ public class Debug
 				}
 		}
 
+		public static void LogFormat(string format, params object[] args)
+		{
+				if( IsEnable() ){
+						UnityEngine.Debug.LogFormat(format, args);
+				}
+		}
+
 		public static void LogWarning(object message)
 		{
 				if( IsEnable() ){

@@ -96,6 +96,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		BATTLE_OLD = 1,
 		MAIN       = 2,
 		BATTLE_EVENT = 3,
+		GACHA = 4,
 		BATTLE = 14,
 		NEET_ROOM,
 	};
@@ -182,6 +183,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		}
 	}
 	
+	public void playBgm (SoundManager.BGM bgmId, float delay = 0.0f)
+	{
+		playBgm ((int)bgmId, delay);
+	}
+
 	public void playBgm (int bgmId, float delay = 0.0f)
 	{
 		int bgm_id = (int)bgmId;

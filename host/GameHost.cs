@@ -1,0 +1,180 @@
+// Plays Unity's part for the game: the scene table (scene name → root components), the serialized array lengths,
+// the server stand-in, the frames, touches and the printed screen. The tests start the game through this class too.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServerStub;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public sealed class GameHost : IDisposable
+{
+	/// <summary>Scene name → the root components of the scene (a name whose class is not in the build is left out).</summary>
+	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
+	{
+		["Title"] = new[] { "TitleSceneManager" },
+		["Gacha"] = new[] { "GachaSceneManager" },
+		["DispatchResult"] = new[] { "DispatchResultSceneManager" },
+		["DailyMiniGame"] = new[] { "DailyMiniGameSceneFsm" },
+		["Library"] = new[] { "LibrarySceneManager" },
+		["Room"] = new[] { "RoomSceneManager" },
+		["LoginBonus"] = new[] { "LoginBonusScene" },
+		["Debug"] = new[] { "DebugScene" },
+		["Debug_MiniGame"] = new[] { "Debug_MiniGame" },
+	};
+
+	/// <summary>The objects that the game keeps across scenes (DontDestroyOnLoad); they come with the Title entry.</summary>
+	public static readonly string[] Persistent =
+	{
+		"GameStrings", "SoundManager", "SpriteManager", "APIConnector", "GameObjectManager", "AssetManager", "AssetBundleLoad",
+		"FadeManager", "SceneTransition", "GameCenterManager", "CalcStageCostPoint",
+	};
+
+	/// <summary>(class, serialized array field) → the number of elements the code reads.</summary>
+	public static readonly Dictionary<(string, string), int> ArrayTable = new Dictionary<(string, string), int>
+	{
+	};
+
+	public static readonly Assembly Game = Assembly.Load("Game");
+	public static string ProjectRoot { get; } = FindRoot();
+	public GameServer Server { get; private set; }
+
+	static string FindRoot()
+	{
+		for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, "Game.csproj"))) return dir.FullName;
+		return Directory.GetCurrentDirectory();
+	}
+
+	static Type GameType(string name) => Game.GetType(name);
+
+	/// <summary>Starts the server stand-in (unless GAME_SERVER_URL is set), fills the engine's tables and loads the scene.</summary>
+	public void Start(string scene)
+	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+		{
+			Server = new GameServer(Path.Combine(ProjectRoot, "stubs", "Server", "data"));
+			Server.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+		}
+		Engine.Reset();
+		Engine.Scenes.Clear();
+		foreach (var entry in SceneTable)
+		{
+			var types = entry.Value.Select(GameType).ToArray();
+			if (types.All(t => t != null)) Engine.Scenes[entry.Key] = types;
+		}
+		Engine.PersistentRoots = Persistent.Select(GameType).Where(t => t != null).ToArray();
+		Engine.ArrayLengths.Clear();
+		foreach (var entry in ArrayTable)
+		{
+			var t = GameType(entry.Key.Item1);
+			if (t != null) Engine.ArrayLengths[(t, entry.Key.Item2)] = entry.Value;
+		}
+		Engine.ResourceFolders.Clear();
+		foreach (var top in new[] { "001_Script", "002_Assets" })
+			Engine.ResourceFolders.AddRange(Directory.GetDirectories(Path.Combine(ProjectRoot, top), "Resources", SearchOption.AllDirectories));
+		UnityEngine.Random.InitState(1);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+	}
+
+	public void Wait(float seconds) => Engine.Run(seconds);
+
+	/// <summary>The active object at a path such as "TitleSceneManager/startButton".</summary>
+	public static GameObject Find(string path) =>
+		Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g) == path);
+
+	public static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
+
+	/// <summary>Presses the object at the path as a touch would: down, up and click on its handlers.</summary>
+	public static bool Tap(string path)
+	{
+		var go = Find(path);
+		if (go == null) return false;
+		var data = new PointerEventData(null);
+		foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+		foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+		foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+		return true;
+	}
+
+	public static bool Type(string path, string text)
+	{
+		var field = Find(path)?.GetComponent<InputField>();
+		if (field == null) return false;
+		field.text = text;
+		return true;
+	}
+
+	/// <summary>Calls a public static method of the game (a modal's Open, a scene's entry) with the arguments parsed to its parameter types.</summary>
+	public static object Call(string target, string[] args)
+	{
+		int dot = target.LastIndexOf('.');
+		var type = GameType(target.Substring(0, dot)) ?? throw new ArgumentException("no class " + target.Substring(0, dot));
+		var method = type.GetMethods(BindingFlags.Public | BindingFlags.Static)
+			.Where(m => m.Name == target.Substring(dot + 1))
+			.FirstOrDefault(m => m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+			?? throw new ArgumentException("no method " + target + " taking " + args.Length + " arguments");
+		if (method.IsGenericMethodDefinition) method = method.MakeGenericMethod(type);
+		var ps = method.GetParameters();
+		var values = ps.Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+		return method.Invoke(null, values);
+	}
+
+	static object Parse(string text, System.Type type)
+	{
+		if (text == "null") return null;
+		if (type.IsEnum) return Enum.Parse(type, text);
+		return Convert.ChangeType(text, Nullable.GetUnderlyingType(type) ?? type, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Prints each active object's path with its text, sprite and whether its button can be pressed.</summary>
+	public void Show(TextWriter output)
+	{
+		output.WriteLine("--- scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " at " + Time.time.ToString("0.00") + " s");
+		foreach (var g in Engine.AllObjects().Where(g => g.activeInHierarchy))
+		{
+			var line = PathOf(g);
+			var text = g.GetComponent<Text>();
+			if (text != null && !string.IsNullOrEmpty(text.text)) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
+			var image = g.GetComponent<Image>();
+			if (image != null && image.sprite != null) line += " [" + image.sprite.name + "]";
+			var button = g.GetComponent<Button>();
+			if (button != null) line += button.IsInteractable() && button.enabled ? " (button)" : " (button, off)";
+			var toggle = g.GetComponent<Toggle>();
+			if (toggle != null) line += toggle.isOn ? " (toggle on)" : " (toggle off)";
+			output.WriteLine(line);
+		}
+	}
+
+	/// <summary>Runs one command line; false when the run ends.</summary>
+	public bool Command(string line, TextWriter output)
+	{
+		var parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0) return true;
+		try
+		{
+			switch (parts[0])
+			{
+				case "wait": Wait(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+				case "tap": if (!Tap(parts[1])) output.WriteLine("no active object " + parts[1]); Engine.Step(); break;
+				case "type": if (!Type(parts[1], string.Join(" ", parts.Skip(2)))) output.WriteLine("no input field " + parts[1]); Engine.Step(); break;
+				case "call": Call(parts[1], parts.Skip(2).ToArray()); Engine.Step(); break;
+				case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(parts[1]); Engine.Step(); break;
+				case "show": Show(output); break;
+				case "quit": return false;
+				default: output.WriteLine("unknown command " + parts[0]); break;
+			}
+		}
+		catch (Exception e)
+		{
+			output.WriteLine("error: " + (e is TargetInvocationException t ? t.InnerException : e).Message);
+		}
+		return !Application.quitRequested;
+	}
+
+	public void Dispose() => Server?.Dispose();
+}
