@@ -36,6 +36,7 @@ public sealed class GameHost : IDisposable
 	/// <summary>(class, serialized array field) → the number of elements the code reads.</summary>
 	public static readonly Dictionary<(string, string), int> ArrayTable = new Dictionary<(string, string), int>
 	{
+		[("TitleSceneManager+TitleStartObject", "splashObjects")] = 2,
 	};
 
 	public static readonly Assembly Game = Assembly.Load("Game");
@@ -176,5 +177,10 @@ public sealed class GameHost : IDisposable
 		return !Application.quitRequested;
 	}
 
-	public void Dispose() => Server?.Dispose();
+	public void Dispose()
+	{
+		if (Server == null) return;
+		Server.Dispose();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
 }

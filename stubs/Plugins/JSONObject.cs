@@ -21,7 +21,9 @@ public class JSONObject
 	public JSONObject(string json)
 	{
 		try {
-			using (JsonDocument doc = JsonDocument.Parse(json ?? "")) { Build(doc.RootElement); }
+			// the first value is read and any text after it is ignored, as the original plug-in did
+			var reader = new Utf8JsonReader(System.Text.Encoding.UTF8.GetBytes(json ?? ""), new JsonReaderOptions { AllowTrailingCommas = true });
+			using (JsonDocument doc = JsonDocument.ParseValue(ref reader)) { Build(doc.RootElement); }
 		} catch (JsonException) {
 			kind = Kind.Null;
 		}

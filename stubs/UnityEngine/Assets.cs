@@ -214,16 +214,21 @@ namespace UnityEngine
 	/// <summary>A bundle file that exists answers blank placeholders for its assets, as Resources does.</summary>
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+		internal byte[] data = new byte[0];
+		public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path), data = File.ReadAllBytes(path) } : null;
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-		public static AssetBundle LoadFromMemory(byte[] binary) => binary == null ? null : new AssetBundle();
+		public static AssetBundle LoadFromMemory(byte[] binary) => binary == null ? null : new AssetBundle { data = binary };
 		public Object mainAsset => null;
 		public bool Contains(string name) => true;
 		public string[] GetAllAssetNames() => new string[0];
 		public string[] GetAllScenePaths() => new string[0];
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
 		public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
-		public Object LoadAsset(string name, Type type) => Assets.Blank(type, Path.GetFileNameWithoutExtension(name));
+		public Object LoadAsset(string name, Type type)
+		{
+			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name, bundles = Encoding.UTF8.GetString(data).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray() };
+			return Assets.Blank(type, Path.GetFileNameWithoutExtension(name));
+		}
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(name) };
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest { asset = LoadAsset(name, type) };
 		public T[] LoadAllAssets<T>() where T : Object => new T[0];
@@ -232,13 +237,24 @@ namespace UnityEngine
 		public Object[] LoadAssetWithSubAssets(string name, Type type) => new[] { LoadAsset(name, type) };
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
+	/// <summary>A manifest bundle's placeholder file lists its bundle names, one a line; a name not listed has the zero hash, as in Unity.</summary>
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllAssetBundles() => new string[0];
+		internal string[] bundles = new string[0];
+		public string[] GetAllAssetBundles() => bundles;
 		public string[] GetAllDependencies(string assetBundleName) => new string[0];
-		public Hash128 GetAssetBundleHash(string assetBundleName) => new Hash128();
+		public Hash128 GetAssetBundleHash(string assetBundleName)
+		{
+			uint h = 2166136261;
+			foreach (char c in assetBundleName) h = (h ^ c) * 16777619;
+			return new Hash128 { value = bundles.Contains(assetBundleName) ? h | 0x10000000u : 0u };
+		}
 	}
-	public struct Hash128 { public override string ToString() => "00000000000000000000000000000000"; }
+	public struct Hash128
+	{
+		internal uint value;
+		public override string ToString() => value.ToString("x8") + new string('0', 24);
+	}
 
 	/// <summary>Unity's download cache: always empty here.</summary>
 	public static class Caching

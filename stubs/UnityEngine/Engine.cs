@@ -367,6 +367,7 @@ namespace UnityEngine
 				bool project = typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
 				var go = new GameObject(name, owner.inScene);
 				go.fromField = project;
+				go.blankPrefab = true;
 				if (project) go.activeSelfValue = false;
 				go.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject)) return go;
@@ -374,6 +375,7 @@ namespace UnityEngine
 				var c = (Component)Activator.CreateInstance(type, true);
 				c.gameObject = go;
 				go.components.Add(c);
+				if (c is UI.Image image) image.sprite = new Sprite { name = name };
 				Fill(c, new HashSet<Type>(chain) { type });
 				if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
 				return c;

@@ -29,7 +29,7 @@ public class MasterData
 			RoomLvUpWordData.GetInstance(), RoomPocketMoneyRewardData.GetInstance(),
 			FloatingData.GetInstance(), AbilityData.GetInstance(), AchievementData.GetInstance(), AttackCorrectionData.GetInstance(),
 			EmblemData.GetInstance(), EmblemPartsData.GetInstance(), NeedLvUpData.GetInstance(),
-			RelationAttackTypeToAbility.GetInstance(), RelationMoveTypeToAbility.GetInstance(),
+			RelationAttackTypeToAbility.GetInstance(), RelationMoveTypeToAbility.GetInstance(), DispatchData.GetInstance(),
 			MissionBaseData.GetInstance(), MissionBattleData.GetInstance(), MissionRewardData.GetInstance(),
 			MissionInformationData.GetInstance(), MissionStageData.GetInstance(), MissionUnitData.GetInstance(),
 			MissionRoomData.GetInstance(), MissionShopData.GetInstance(), MissionMiniGameData.GetInstance(),

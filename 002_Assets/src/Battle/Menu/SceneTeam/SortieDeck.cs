@@ -3,7 +3,6 @@ using System.Collections.Generic;
 /// <summary>
 /// 編成1チーム分 (空きスロットは -1)
 /// </summary>
-[System.Serializable]
 public class SortieDeck
 {
 	public int team_id;

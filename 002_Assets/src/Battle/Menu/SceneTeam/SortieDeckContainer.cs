@@ -3,7 +3,6 @@ using System.Collections.Generic;
 /// <summary>
 /// 出撃チームの一覧
 /// </summary>
-[System.Serializable]
 public class SortieDeckContainer
 {
 	public List<SortieDeck> sortie_decks = new List<SortieDeck>();

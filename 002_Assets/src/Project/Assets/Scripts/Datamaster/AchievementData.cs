@@ -50,7 +50,7 @@ public class AchievementData : IMasterData
 		int lCount = lJsonStrings.Count();
 		sInstance.mAchievements = new Dictionary<int, Data>();
 		for (int i = 0; i < lCount; i++){
-			Data lData = this.CreateData(lJsonStrings[i]);
+			Data lData = CreateData(lJsonStrings[i]);
 			sInstance.mAchievements.Add(lData.Id, lData);
 		}
 		byte[] lSaveData = Encoding.UTF8.GetBytes(iJsonStrings);
@@ -62,7 +62,7 @@ public class AchievementData : IMasterData
 		this.mAchievements = new Dictionary<int, Data>();
 		int lCount = lJsonStrings.Count();
 		for (int i = 0; i < lCount; i++){
-			Data lData = this.CreateData(lJsonStrings[i]);
+			Data lData = CreateData(lJsonStrings[i]);
 			this.mAchievements.Add(lData.Id, lData);
 		}
 	}
