@@ -39,6 +39,37 @@ public sealed class GameHost : IDisposable
 		[("TitleSceneManager+TitleStartObject", "splashObjects")] = 2,
 	};
 
+	/// <summary>(class, field) → true: a project component field that is a live object of the scene; false: a GameObject field that is a prefab.</summary>
+	public static readonly Dictionary<(string, string), bool> LiveTable = new Dictionary<(string, string), bool>
+	{
+		[("TitleSceneManager", "gaObj")] = false,
+		[("TitleSceneManager", "waitingBordObj")] = false,
+	};
+
+	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
+	public static readonly string[] SceneObjects = { "ModalCanvas", "Panel" };
+
+	/// <summary>(class, button field) → the method that the scene data wires the button to (a dotted field path reaches into a serialized class).</summary>
+	public static readonly Dictionary<(string, string), string> WiringTable = new Dictionary<(string, string), string>
+	{
+		[("TitleSceneManager", "titleStartObj.startObject")] = "TouchButtonStart",
+		[("TitleSceneManager", "titleStartObj.optionObject")] = "TouchButtonOption",
+		[("TitleSceneManager", "titleStartObj.modelchangeObject")] = "TouchModelChenge",
+		[("ModalBase", "close")] = "Close",
+		[("ModalTitleOption", "helpButton")] = "TouchHelpButton",
+		[("ModalTitleOption", "reloadCacheButton")] = "TouchReloadCache",
+		[("ModalOtherInfo", "pineInfoButton")] = "TouchPineInfo",
+		[("ModalOtherInfo", "reloadDataButton")] = "TouchReloadData",
+		[("ModalEveryPlay", "movieOnOff")] = "TouchOnOff",
+	};
+
+	/// <summary>(class, field) → the name of the field's object in the scene data ((class, "") names a scene's root object).</summary>
+	public static readonly Dictionary<(string, string), string> NameTable = new Dictionary<(string, string), string>
+	{
+		[("FadeManager", "")] = "FadeCanvas",
+		[("FadeManager", "zoomImage")] = "ImageZoom",
+	};
+
 	public static readonly Assembly Game = Assembly.Load("Game");
 	public static string ProjectRoot { get; } = FindRoot();
 	public GameServer Server { get; private set; }
@@ -69,12 +100,11 @@ public sealed class GameHost : IDisposable
 			if (types.All(t => t != null)) Engine.Scenes[entry.Key] = types;
 		}
 		Engine.PersistentRoots = Persistent.Select(GameType).Where(t => t != null).ToArray();
-		Engine.ArrayLengths.Clear();
-		foreach (var entry in ArrayTable)
-		{
-			var t = GameType(entry.Key.Item1);
-			if (t != null) Engine.ArrayLengths[(t, entry.Key.Item2)] = entry.Value;
-		}
+		Load(ArrayTable, Engine.ArrayLengths);
+		Load(NameTable, Engine.ObjectNames);
+		Load(WiringTable, Engine.Wiring);
+		Load(LiveTable, Engine.LiveFields);
+		Engine.SceneObjects = SceneObjects;
 		Engine.ResourceFolders.Clear();
 		foreach (var top in new[] { "001_Script", "002_Assets" })
 			Engine.ResourceFolders.AddRange(Directory.GetDirectories(Path.Combine(ProjectRoot, top), "Resources", SearchOption.AllDirectories));
@@ -83,6 +113,13 @@ public sealed class GameHost : IDisposable
 	}
 
 	public void Wait(float seconds) => Engine.Run(seconds);
+
+	static void Load<V>(Dictionary<(string, string), V> from, Dictionary<(System.Type, string), V> to)
+	{
+		to.Clear();
+		foreach (var entry in from)
+			if (GameType(entry.Key.Item1) is System.Type t) to[(t, entry.Key.Item2)] = entry.Value;
+	}
 
 	/// <summary>The active object at a path such as "TitleSceneManager/startButton".</summary>
 	public static GameObject Find(string path) =>
@@ -104,7 +141,7 @@ public sealed class GameHost : IDisposable
 
 	public static bool Type(string path, string text)
 	{
-		var field = Find(path)?.GetComponent<InputField>();
+		var field = Find(path)?.GetComponents<InputField>().FirstOrDefault();
 		if (field == null) return false;
 		field.text = text;
 		return true;
@@ -139,13 +176,13 @@ public sealed class GameHost : IDisposable
 		foreach (var g in Engine.AllObjects().Where(g => g.activeInHierarchy))
 		{
 			var line = PathOf(g);
-			var text = g.GetComponent<Text>();
+			var text = g.GetComponents<Text>().FirstOrDefault();
 			if (text != null && !string.IsNullOrEmpty(text.text)) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
-			var image = g.GetComponent<Image>();
+			var image = g.GetComponents<Image>().FirstOrDefault();
 			if (image != null && image.sprite != null) line += " [" + image.sprite.name + "]";
-			var button = g.GetComponent<Button>();
+			var button = g.GetComponents<Button>().FirstOrDefault();
 			if (button != null) line += button.IsInteractable() && button.enabled ? " (button)" : " (button, off)";
-			var toggle = g.GetComponent<Toggle>();
+			var toggle = g.GetComponents<Toggle>().FirstOrDefault();
 			if (toggle != null) line += toggle.isOn ? " (toggle on)" : " (toggle off)";
 			output.WriteLine(line);
 		}

@@ -139,7 +139,7 @@ public class SeriesUnit : MonoBehaviour {
 		} else if( nowMotion == MotionType.attack &&
 			waitTimer >= waitTime - 1f && attacked == false ) {
 			attacked = true;
-			SoundManager.Instance.PlayBattleVoice( kind, unit_id, BattleVoices.Pattern.ATTACK, isTwoVoice: false );
+			SoundManager.Instance.PlayBattleVoice( kind, unit_id, BattleVoices.Pattern.ATTACK, false );
 			if( target != null ) {
 				target.Attacked();
 			}
@@ -236,7 +236,7 @@ public class SeriesUnit : MonoBehaviour {
 	}
 
 	void Damage() {
-		SoundManager.Instance.PlayBattleVoice( kind, unit_id, BattleVoices.Pattern.KNOCK_BACK, isTwoVoice: false );
+		SoundManager.Instance.PlayBattleVoice( kind, unit_id, BattleVoices.Pattern.KNOCK_BACK, false );
 		nowMotion = MotionType.damage;
 		waitTimer = 0;
 		waitTime = 1f;

@@ -189,7 +189,14 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static Object Load(string path) => Load(path, typeof(Object));
+		/// <summary>Without a type, the file's kind (or the folder's name: sounds, sprites, textures) says what the asset is; else a prefab.</summary>
+		public static Object Load(string path)
+		{
+			var p = path.ToLowerInvariant();
+			var type = p.Contains("sound") || p.Contains("audio") || p.Contains("bgm") || p.Contains("voice") ? typeof(AudioClip)
+				: p.Contains("sprite") || p.Contains("image") ? typeof(Sprite) : p.Contains("texture") ? typeof(Texture2D) : typeof(Object);
+			return Load(path, type);
+		}
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static Object Load(string path, Type type)
 		{

@@ -17,6 +17,15 @@ namespace UnityEngine
 		public static Type[] PersistentRoots = new Type[0];
 		/// <summary>(class, serialized array field) → the number of blank elements the code reads.</summary>
 		public static readonly Dictionary<(Type, string), int> ArrayLengths = new Dictionary<(Type, string), int>();
+		/// <summary>(class, field) → true where a field of a project component type is a live object of the scene (its blank object is active),
+		/// false where a GameObject field is a prefab (a blank prefab, not in the scene). Else a project component field is a prefab and a GameObject field a live object.</summary>
+		public static readonly Dictionary<(Type, string), bool> LiveFields = new Dictionary<(Type, string), bool>();
+		/// <summary>Plain objects that every scene holds, by name (such as the canvas that modals open in).</summary>
+		public static string[] SceneObjects = new string[0];
+		/// <summary>(class, field) → the name the scene data gives the field's object ((class, "") names a scene's root object); else the field's (class's) name.</summary>
+		public static readonly Dictionary<(Type, string), string> ObjectNames = new Dictionary<(Type, string), string>();
+		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to.</summary>
+		public static readonly Dictionary<(Type, string), string> Wiring = new Dictionary<(Type, string), string>();
 		/// <summary>Folders searched by Resources.Load, as Unity's Resources folders.</summary>
 		public static readonly List<string> ResourceFolders = new List<string>();
 		/// <summary>Exceptions that game code threw inside a frame (logged, as Unity does, and kept for tests).</summary>
@@ -35,7 +44,11 @@ namespace UnityEngine
 		/// <summary>Clears every object, timer and setting table of the engine (for a fresh start in tests).</summary>
 		public static void Reset()
 		{
-			foreach (var go in Objects.ToArray()) go.destroyed = true;
+			foreach (var go in Objects.ToArray())
+			{
+				go.destroyed = true;
+				foreach (var c in go.components) c.destroyed = true;
+			}
 			Objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); Exceptions.Clear();
 			pendingScene = null; activeScene = "";
 			Time.Reset();
@@ -89,7 +102,7 @@ namespace UnityEngine
 			foreach (var t in PersistentRoots)
 			{
 				if (Objects.Any(g => !g.destroyed && g.components.Any(c => c.GetType() == t))) continue;
-				var go = new GameObject(t.Name);
+				var go = new GameObject(ObjectNames.TryGetValue((t, ""), out var n) ? n : t.Name);
 				go.keep = true;
 				go.AddComponent(t);
 			}
@@ -98,7 +111,8 @@ namespace UnityEngine
 				Debug.Log("[Engine] scene \"" + name + "\" is not part of this code: an empty scene is loaded");
 				return;
 			}
-			foreach (var t in roots) new GameObject(t.Name).AddComponent(t);
+			foreach (var n in SceneObjects) new GameObject(n);
+			foreach (var t in roots) new GameObject(ObjectNames.TryGetValue((t, ""), out var n) ? n : t.Name).AddComponent(t);
 		}
 
 		// ---- components ----
@@ -109,6 +123,7 @@ namespace UnityEngine
 			c.gameObject = go;
 			go.components.Add(c);
 			Fill(c, new HashSet<Type> { type });
+			Wire(c);
 			if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
 			return c;
 		}
@@ -338,24 +353,41 @@ namespace UnityEngine
 			{
 				var ft = f.FieldType;
 				if (f.GetValue(target) != null) continue;
-				var et = ft.IsArray ? ft.GetElementType() : null;
+				var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+				bool live = LiveFields.TryGetValue((f.DeclaringType, f.Name), out var l) ? l : !Project(et ?? ft);
 				if (ft == typeof(string)) f.SetValue(target, "");
 				else if (et != null && (typeof(Object).IsAssignableFrom(et) || SerializableClass(et)))
 				{
 					ArrayLengths.TryGetValue((f.DeclaringType, f.Name), out int n);
-					var arr = Array.CreateInstance(et, n);
-					for (int i = 0; i < n; i++) arr.SetValue(Blank(owner, et, f.Name + i, chain), i);
-					f.SetValue(target, arr);
+					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(f) + i, chain, live, false)).ToArray();
+					if (ft.IsArray)
+					{
+						var arr = Array.CreateInstance(et, n);
+						for (int i = 0; i < n; i++) arr.SetValue(items[i], i);
+						f.SetValue(target, arr);
+					}
+					else
+					{
+						var list = (IList)Activator.CreateInstance(ft);
+						foreach (var item in items) list.Add(item);
+						f.SetValue(target, list);
+					}
 				}
-				else if (et != null) f.SetValue(target, Array.CreateInstance(et, 0));
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
-				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft)) f.SetValue(target, Blank(owner, ft, f.Name, chain));
+				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(et, 0));
+				else if (et != null) f.SetValue(target, Activator.CreateInstance(ft));
+				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft)) f.SetValue(target, Blank(owner, ft, Name(f), chain, live, true));
 			}
 		}
 
-		static object Blank(GameObject owner, Type type, string name, HashSet<Type> chain)
+		static string Name(FieldInfo f) => ObjectNames.TryGetValue((f.DeclaringType, f.Name), out var n) ? n : f.Name;
+
+		static bool Project(Type type) => typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
+
+		static object Blank(GameObject owner, Type type, string name, HashSet<Type> chain, bool live, bool shared)
 		{
-			if (chain.Contains(type) || type.IsAbstract || type.IsInterface) return null;
+			if (type.IsAbstract || type.IsInterface) return null;
+			// a type is not nested inside itself: the field points at the object above that holds it
+			if (chain.Contains(type)) return owner.GetComponentInParent(type);
 			if (SerializableClass(type))
 			{
 				var value = Activator.CreateInstance(type, true);
@@ -364,11 +396,16 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
-				bool project = typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
-				var go = new GameObject(name, owner.inScene);
-				go.fromField = project;
-				go.blankPrefab = true;
-				if (project) go.activeSelfValue = false;
+				bool project = Project(type);
+				// the scene's one object of that name and type, when another component of the scene already refers to it
+				if (shared && project)
+				{
+					var same = Tree(owner.transform.root.gameObject).FirstOrDefault(g => g.filled && g.name == name && g.components.Any(type.IsInstanceOfType));
+					if (same != null) return same.components.First(type.IsInstanceOfType);
+				}
+				if (!live && !project) return type == typeof(GameObject) ? Assets.Blank(type, name) : ((GameObject)Assets.Blank(typeof(GameObject), name)).GetComponent(type);
+				var go = new GameObject(name, owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
+				if (!live) go.activeSelfValue = false;
 				go.transform.SetParent(owner.transform, false);
 				if (type == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
@@ -377,10 +414,37 @@ namespace UnityEngine
 				go.components.Add(c);
 				if (c is UI.Image image) image.sprite = new Sprite { name = name };
 				Fill(c, new HashSet<Type>(chain) { type });
+				Wire(c);
 				if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
 				return c;
 			}
 			return Assets.Blank(type, name);
+		}
+
+		/// <summary>A blank child object, as the scene or prefab data would have held it.</summary>
+		internal static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name, parent.inScene) { filled = true, blankPrefab = true };
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		/// <summary>The buttons that the scene data wires to a method of the component: (class, button field) → method.</summary>
+		internal static void Wire(Component c)
+		{
+			for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (var w in Wiring.Where(w => w.Key.Item1 == t))
+				{
+					object v = c;
+					foreach (var part in w.Key.Item2.Split('.'))
+						v = v?.GetType().GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
+					if (v == c && !w.Key.Item2.Contains('.')) v = null;
+					if (v == null && t.GetField(w.Key.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+						v = c.transform.Find(w.Key.Item2)?.gameObject ?? Child(c.gameObject, w.Key.Item2);
+					var button = v as UI.Button ?? (v as GameObject)?.GetComponent<UI.Button>() ?? (v as Component)?.GetComponent<UI.Button>();
+					var m = FindMethod(c.GetType(), w.Value, 0);
+					if (button != null && m != null) button.onClick.AddListener(() => { try { m.Invoke(c, null); } catch (TargetInvocationException e) { Report(e.InnerException); } });
+				}
 		}
 
 		// ---- Instantiate ----
@@ -398,6 +462,8 @@ namespace UnityEngine
 			if (source.fromField || !source.inScene) copy.activeSelfValue = true;
 			foreach (var pair in map)
 				if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
+			foreach (var pair in map)
+				if (pair.Key is Component from && !(from is Transform)) Wire((Component)pair.Value);
 			if (parent != null) copy.transform.SetParent(parent, false);
 			if (position.HasValue) copy.transform.position = position.Value;
 			if (copy.transform.parent == null || copy.transform.parent.gameObject.inScene) EnterScene(copy);
@@ -407,7 +473,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
 		{
-			var go = new GameObject(source.name, false) { tag = source.tag, layer = source.layer, blankPrefab = source.blankPrefab, activeSelfValue = source.activeSelfValue };
+			var go = new GameObject(source.name, false) { tag = source.tag, layer = source.layer, blankPrefab = source.blankPrefab, filled = source.filled, activeSelfValue = source.activeSelfValue };
 			map[source] = go;
 			map[source.transform] = go.transform;
 			var st = (RectTransform)source.transform;

@@ -72,7 +72,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelfValue = true, keep, inScene, blankPrefab, fromField;
+		internal bool activeSelfValue = true, keep, inScene, blankPrefab, fromField, filled;
 		public Transform transform { get; private set; }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
@@ -137,6 +137,15 @@ namespace UnityEngine
 			if (!includeInactive && !go.activeSelfValue) return;
 			list.AddRange(go.components.Where(x => !x.destroyed).OfType<T>());
 			foreach (var child in go.transform.children.ToArray()) Collect(child.gameObject, includeInactive, list);
+		}
+		internal Component GetComponentInParent(Type type)
+		{
+			for (var t = transform; t != null; t = t.parent)
+			{
+				var c = t.gameObject.components.FirstOrDefault(x => !x.destroyed && type.IsInstanceOfType(x));
+				if (c != null) return c;
+			}
+			return null;
 		}
 		public T GetComponentInParent<T>()
 		{

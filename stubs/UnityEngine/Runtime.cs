@@ -97,9 +97,19 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => false;
 		public static Vector3 mousePosition => Vector3.zero;
 		public static int touchCount => 0;
+		public static Touch GetTouch(int index) => new Touch();
 		public static bool multiTouchEnabled { get; set; }
 	}
 	public enum KeyCode { None = 0, Escape = 27 }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	/// <summary>No finger touches the screen here: the host's taps go to the UI's handlers.</summary>
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+	}
 
 	/// <summary>Kept in one file, PlayerPrefs.json, under Application.persistentDataPath.</summary>
 	public static class PlayerPrefs

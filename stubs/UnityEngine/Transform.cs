@@ -18,7 +18,11 @@ namespace UnityEngine
 		public Transform parent { get => parentValue; set => SetParent(value, true); }
 		public Transform root => parentValue == null ? this : parentValue.root;
 		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
+		public Transform GetChild(int index)
+		{
+			while (gameObject.blankPrefab && children.Count <= index) Engine.Child(gameObject, "Child" + children.Count);
+			return children[index];
+		}
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		public Vector3 position
@@ -76,7 +80,9 @@ namespace UnityEngine
 			Transform t = this;
 			foreach (var part in n.Split('/'))
 			{
+				var parent = t;
 				t = t.children.FirstOrDefault(c => !c.destroyed && c.gameObject.name == part);
+				if (t == null && parent.gameObject.blankPrefab) t = Engine.Child(parent.gameObject, part).transform;
 				if (t == null) return null;
 			}
 			return t;

@@ -13,15 +13,37 @@ public sealed class GameRun : IDisposable
 {
 	public readonly string DataDir;
 	public readonly GameHost Host = new GameHost();
-	public GameServer Server => Host.Server;
+	readonly GameServer own;
+	public GameServer Server => own ?? Host.Server;
 
-	public GameRun(string scene = "Title", string dataDir = null)
+	/// <summary>serverData: another folder of answers for the server stand-in (default: stubs/Server/data).</summary>
+	public GameRun(string scene = "Title", string dataDir = null, string serverData = null)
 	{
 		DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-test").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		if (serverData != null)
+		{
+			own = new GameServer(serverData);
+			own.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", own.Url);
+		}
 		ForgetSingletons();
 		Host.Start(scene);
+	}
+
+	/// <summary>A copy of the server stand-in's answers, to change for one test.</summary>
+	public static string CopyServerData()
+	{
+		var to = Directory.CreateTempSubdirectory("game-server").FullName;
+		var from = Path.Combine(GameHost.ProjectRoot, "stubs", "Server", "data");
+		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			var target = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+		return to;
 	}
 
 	/// <summary>A new process would start without the game's static singletons: drop them (the ones that hold a game object).</summary>
@@ -60,5 +82,20 @@ public sealed class GameRun : IDisposable
 		return null;
 	}
 
-	public void Dispose() => Host.Dispose();
+	public void Dispose()
+	{
+		Host.Dispose();
+		own?.Dispose();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+}
+
+public static class GameRunExtensions
+{
+	/// <summary>Runs frames until the condition holds (at most the given seconds of game time).</summary>
+	public static bool Until(this GameRun run, Func<bool> condition, float seconds = 60f)
+	{
+		for (float t = 0; t < seconds && !condition(); t += Engine.FrameTime) Engine.Step();
+		return condition();
+	}
 }

@@ -63,7 +63,7 @@ public class ModalStoreCoinShop : ModalBase {
 			var btn = btnPrefab.GetComponentInChildren<Button>();
 			if (btn) {
 				var onClick = new Button.ButtonClickedEvent();
-				onClick.AddListener(() => ModalIncentiveCampaign.Open());
+				onClick.AddListener(() => ModalIncentiveCampaign.Open(false));
 				btn.onClick = onClick;
 			}
 

@@ -48,10 +48,10 @@ public class IncentiveCell : MonoBehaviour {
 
 			var isMoney = ItemData.IsMoney(data.GetFieldAsInt("item_category"));
 			if (isMoney) {
-				textName.text = data.GetFieldAsInt("amount").ToString("#,0") + ItemData.GetNameByCategory(data.GetFieldAsInt("item_category"));
+				textName.text = data.GetFieldAsInt("amount").ToString("#,0") + ItemData.GetNameByCategory(data.GetFieldAsInt("item_category"), 0);
 				textNum.text = string.Empty;
 			} else {
-				textName.text = ItemData.GetNameByCategory(data.GetFieldAsInt("item_category"));
+				textName.text = ItemData.GetNameByCategory(data.GetFieldAsInt("item_category"), 0);
 				textNum.text = "×" + data.GetFieldAsInt("amount").ToString("#,0");
 			}
 			if (getCount == 0) {

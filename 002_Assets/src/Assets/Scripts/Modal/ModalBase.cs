@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// モーダルの基底。プレハブを生成して開き、拡大縮小で開閉する
@@ -12,6 +13,11 @@ public class ModalBase : MonoBehaviour
 	/// 閉じる時のSE
 	/// </summary>
 	public SoundManager.SE closeSe = SoundManager.SE.BUTTON_CANCEL;
+
+	/// <summary>
+	/// 閉じるボタン
+	/// </summary>
+	public Button close;
 
 	public bool closeAnimationNow { get; private set; }
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// 絞り込みの「すべて」のチェックボタン
+public class CheckButton : BaseCharaFilterCheckButton
+{
+}
