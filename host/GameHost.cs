@@ -12,14 +12,14 @@ using UnityEngine.UI;
 
 public sealed class GameHost : IDisposable
 {
-	/// <summary>Scene name → the root components of the scene (a name whose class is not in the build is left out).</summary>
+	/// <summary>Scene name → the root objects of the scene, each named by its components ("A&amp;B": one object holding A and B); a scene whose class is not in the build is left out.</summary>
 	public static readonly Dictionary<string, string[]> SceneTable = new Dictionary<string, string[]>
 	{
 		["Title"] = new[] { "TitleSceneManager" },
 		["Gacha"] = new[] { "GachaSceneManager" },
 		["DispatchResult"] = new[] { "DispatchResultSceneManager" },
 		["DailyMiniGame"] = new[] { "DailyMiniGameSceneFsm" },
-		["Library"] = new[] { "LibrarySceneManager" },
+		["Library"] = new[] { "LibrarySceneManager&LibraryUnlockStateIcon&SiriesStory&LibraryConditionWindow" },
 		["Room"] = new[] { "RoomSceneManager" },
 		["LoginBonus"] = new[] { "LoginBonusScene" },
 		["Debug"] = new[] { "DebugScene" },
@@ -29,7 +29,7 @@ public sealed class GameHost : IDisposable
 	/// <summary>The objects that the game keeps across scenes (DontDestroyOnLoad); they come with the Title entry.</summary>
 	public static readonly string[] Persistent =
 	{
-		"GameStrings", "SoundManager", "SpriteManager", "APIConnector", "GameObjectManager", "AssetManager", "AssetBundleLoad",
+		"GameStrings", "SoundManager", "SpriteManager", "APIConnector", "GameObjectManager", "AssetManager&AssetBundleLoad",
 		"FadeManager", "SceneTransition", "GameCenterManager", "CalcStageCostPoint",
 	};
 
@@ -67,6 +67,7 @@ public sealed class GameHost : IDisposable
 	public static readonly Dictionary<(string, string), string> NameTable = new Dictionary<(string, string), string>
 	{
 		[("FadeManager", "")] = "FadeCanvas",
+		[("AssetManager", "")] = "abManager",
 		[("FadeManager", "zoomImage")] = "ImageZoom",
 	};
 
@@ -82,6 +83,7 @@ public sealed class GameHost : IDisposable
 	}
 
 	static Type GameType(string name) => Game.GetType(name);
+	static Type[] Types(string names) => names.Split('&').Select(GameType).ToArray();
 
 	/// <summary>Starts the server stand-in (unless GAME_SERVER_URL is set), fills the engine's tables and loads the scene.</summary>
 	public void Start(string scene)
@@ -96,10 +98,10 @@ public sealed class GameHost : IDisposable
 		Engine.Scenes.Clear();
 		foreach (var entry in SceneTable)
 		{
-			var types = entry.Value.Select(GameType).ToArray();
-			if (types.All(t => t != null)) Engine.Scenes[entry.Key] = types;
+			var roots = entry.Value.Select(Types).ToArray();
+			if (roots.All(t => t.All(x => x != null))) Engine.Scenes[entry.Key] = roots;
 		}
-		Engine.PersistentRoots = Persistent.Select(GameType).Where(t => t != null).ToArray();
+		Engine.PersistentRoots = Persistent.Select(Types).Where(t => t.All(x => x != null)).ToArray();
 		Load(ArrayTable, Engine.ArrayLengths);
 		Load(NameTable, Engine.ObjectNames);
 		Load(WiringTable, Engine.Wiring);
@@ -132,6 +134,7 @@ public sealed class GameHost : IDisposable
 	{
 		var go = Find(path);
 		if (go == null) return false;
+		Input.Touch();
 		var data = new PointerEventData(null);
 		foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
 		foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

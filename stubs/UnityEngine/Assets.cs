@@ -114,6 +114,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; startedAt = Time.time - normalizedTime; }
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(stateNameHash.ToString(), layer, normalizedTime);
 		public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
+		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
 		public void SetTrigger(string name) { parameters[name] = true; Play(name); }
 		public void ResetTrigger(string name) => parameters.Remove(name);
 		public void SetBool(string name, bool value) => parameters[name] = value;

@@ -11,10 +11,10 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		/// <summary>Scene name → the root components of that scene.</summary>
-		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
-		/// <summary>The objects that the game keeps across scenes; they come with the first scene loaded.</summary>
-		public static Type[] PersistentRoots = new Type[0];
+		/// <summary>Scene name → the root objects of that scene, each given by its components.</summary>
+		public static readonly Dictionary<string, Type[][]> Scenes = new Dictionary<string, Type[][]>();
+		/// <summary>The objects that the game keeps across scenes, each given by its components; they come with the first scene loaded.</summary>
+		public static Type[][] PersistentRoots = new Type[0][];
 		/// <summary>(class, serialized array field) → the number of blank elements the code reads.</summary>
 		public static readonly Dictionary<(Type, string), int> ArrayLengths = new Dictionary<(Type, string), int>();
 		/// <summary>(class, field) → true where a field of a project component type is a live object of the scene (its blank object is active),
@@ -39,7 +39,7 @@ namespace UnityEngine
 		internal static string activeScene = "";
 		internal static bool inFrame;
 
-		public const float FrameTime = 1f / 30f;
+		public const double FrameTime = 1.0 / 30.0;
 
 		/// <summary>Clears every object, timer and setting table of the engine (for a fresh start in tests).</summary>
 		public static void Reset()
@@ -78,7 +78,7 @@ namespace UnityEngine
 		/// <summary>Runs the frames of the given seconds of game time.</summary>
 		public static void Run(float seconds)
 		{
-			for (int i = 0, n = Mathf.RoundToInt(seconds / FrameTime); i < n; i++) Step();
+			for (int i = 0, n = (int)Math.Round(seconds / FrameTime); i < n; i++) Step();
 		}
 
 		/// <summary>Every active object in the scene, roots first, in tree order.</summary>
@@ -99,12 +99,10 @@ namespace UnityEngine
 			foreach (var go in Objects.Where(g => g.transform.parent == null && !g.keep).ToArray()) DestroyNow(go);
 			coroutines.RemoveAll(c => c.owner.destroyed);
 			activeScene = name;
-			foreach (var t in PersistentRoots)
+			foreach (var types in PersistentRoots)
 			{
-				if (Objects.Any(g => !g.destroyed && g.components.Any(c => c.GetType() == t))) continue;
-				var go = new GameObject(ObjectNames.TryGetValue((t, ""), out var n) ? n : t.Name);
-				go.keep = true;
-				go.AddComponent(t);
+				if (Objects.Any(g => !g.destroyed && g.components.Any(c => c.GetType() == types[0]))) continue;
+				Root(types).keep = true;
 			}
 			if (!Scenes.TryGetValue(name, out var roots))
 			{
@@ -112,7 +110,14 @@ namespace UnityEngine
 				return;
 			}
 			foreach (var n in SceneObjects) new GameObject(n);
-			foreach (var t in roots) new GameObject(ObjectNames.TryGetValue((t, ""), out var n) ? n : t.Name).AddComponent(t);
+			foreach (var types in roots) Root(types);
+		}
+
+		static GameObject Root(Type[] types)
+		{
+			var go = new GameObject(ObjectNames.TryGetValue((types[0], ""), out var n) ? n : types[0].Name);
+			foreach (var t in types) go.AddComponent(t);
+			return go;
 		}
 
 		// ---- components ----
@@ -281,7 +286,7 @@ namespace UnityEngine
 				if (i.at > Time.time + 0.0001f || !invokes.Contains(i)) continue;
 				invokes.Remove(i);
 				if (i.owner.destroyed) continue;
-				if (i.repeat >= 0f) invokes.Add((i.owner, i.method, i.at + Math.Max(i.repeat, FrameTime), i.repeat));
+				if (i.repeat >= 0f) invokes.Add((i.owner, i.method, i.at + Math.Max(i.repeat, (float)FrameTime), i.repeat));
 				if (i.owner.isActiveAndEnabled) Call(i.owner, i.method);
 			}
 		}

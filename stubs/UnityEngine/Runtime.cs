@@ -8,18 +8,18 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float scaled, unscaled;
+		static double scaled, unscaled;
 		public static float timeScale { get; set; } = 1f;
-		public static float deltaTime => Engine.FrameTime * timeScale;
-		public static float unscaledDeltaTime => Engine.FrameTime;
+		public static float deltaTime => (float)(Engine.FrameTime * timeScale);
+		public static float unscaledDeltaTime => (float)Engine.FrameTime;
 		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float time => scaled;
-		public static float timeSinceLevelLoad => scaled;
-		public static float unscaledTime => unscaled;
-		public static float realtimeSinceStartup => unscaled;
+		public static float time => (float)scaled;
+		public static float timeSinceLevelLoad => (float)scaled;
+		public static float unscaledTime => (float)unscaled;
+		public static float realtimeSinceStartup => (float)unscaled;
 		public static int frameCount { get; private set; }
-		internal static void Advance(float dt) { scaled += dt * timeScale; unscaled += dt; frameCount++; }
+		internal static void Advance(double dt) { scaled += dt * timeScale; unscaled += dt; frameCount++; }
 		internal static void Reset() { scaled = unscaled = 0f; frameCount = 0; timeScale = 1f; }
 	}
 
@@ -90,10 +90,13 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetButtonDown(string buttonName) => false;
+		static int touchedFrame = -1;
+		/// <summary>The host's tap: the screen counts as touched in the next frame.</summary>
+		public static void Touch() => touchedFrame = Time.frameCount + 1;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == touchedFrame;
+		public static bool GetMouseButtonUp(int button) => GetMouseButtonDown(button);
+		public static bool GetMouseButton(int button) => GetMouseButtonDown(button);
+		public static bool GetButtonDown(string buttonName) => buttonName == "Fire1" && GetMouseButtonDown(0);
 		public static bool GetKeyDown(KeyCode key) => false;
 		public static Vector3 mousePosition => Vector3.zero;
 		public static int touchCount => 0;

@@ -73,7 +73,7 @@ public sealed class GameRun : IDisposable
 	/// <summary>Waits (up to the given seconds) until an active object's path ends with the given text.</summary>
 	public GameObject WaitFor(string pathEnd, float seconds = 30f)
 	{
-		for (float t = 0; t < seconds; t += Engine.FrameTime)
+		for (double t = 0; t < seconds; t += Engine.FrameTime)
 		{
 			var go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && GameHost.PathOf(g).EndsWith(pathEnd));
 			if (go != null) return go;
@@ -95,7 +95,7 @@ public static class GameRunExtensions
 	/// <summary>Runs frames until the condition holds (at most the given seconds of game time).</summary>
 	public static bool Until(this GameRun run, Func<bool> condition, float seconds = 60f)
 	{
-		for (float t = 0; t < seconds && !condition(); t += Engine.FrameTime) Engine.Step();
+		for (double t = 0; t < seconds && !condition(); t += Engine.FrameTime) Engine.Step();
 		return condition();
 	}
 }

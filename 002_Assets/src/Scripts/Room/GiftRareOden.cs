@@ -21,7 +21,9 @@ public class GiftRareOden : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
 	public void OnDrag(PointerEventData eventData)
 	{
-		odenImage.transform.position = eventData.position;
+		Vector3 pos;
+		RectTransformUtility.ScreenPointToWorldPointInRectangle(odenImage.rectTransform, eventData.position, eventData.pressEventCamera, out pos);
+		odenImage.transform.position = pos;
 		RoomSceneManager.instance.UpdateGaze(eventData.position);
 	}
 

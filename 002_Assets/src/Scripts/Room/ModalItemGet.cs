@@ -8,8 +8,6 @@ public class ModalItemGet : ModalBase
 	public Text messageText;
 	public Image itemImage;
 	public Text amountText;
-	[SerializeField]
-	private Button okButton;
 
 	public static ModalItemGet Open(string title, string message, int itemType, int amount, GameObject other = null)
 	{
@@ -19,7 +17,6 @@ public class ModalItemGet : ModalBase
 		modal.itemImage.sprite = ItemData.GetItemSprite(itemType);
 		modal.amountText.text = "×" + amount.ToString("#,0");
 		modal.closeSe = SoundManager.SE.BUTTON_OK;
-		modal.okButton.onClick.AddListener(modal.Close);
 		return modal;
 	}
 }

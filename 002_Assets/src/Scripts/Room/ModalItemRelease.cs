@@ -9,8 +9,6 @@ public class ModalItemRelease : ModalBase
 	public Text nameText;
 	public Text beforeText;
 	public Text afterText;
-	[SerializeField]
-	private Button okButton;
 
 	private Action closeAction;
 
@@ -23,7 +21,6 @@ public class ModalItemRelease : ModalBase
 		modal.afterText.text = after.ToString();
 		modal.closeAction = closeAction;
 		modal.closeSe = SoundManager.SE.BUTTON_OK;
-		modal.okButton.onClick.AddListener(modal.Close);
 		return modal;
 	}
 

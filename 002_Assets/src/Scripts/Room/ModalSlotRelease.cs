@@ -11,8 +11,6 @@ public class ModalSlotRelease : ModalBase
 	private Button leftButton;
 	[SerializeField]
 	private Button rightButton;
-	[SerializeField]
-	private Button closeButton;
 
 	public Action mLeftButtonAction;
 	public Action mRightButtonAction;
@@ -24,19 +22,8 @@ public class ModalSlotRelease : ModalBase
 		modal.messageText.text = message;
 		modal.leftButton.GetComponent<Image>().sprite = leftSprite;
 		modal.rightButton.GetComponent<Image>().sprite = rightSprite;
-		modal.leftButton.onClick.AddListener(modal.TouchLeft);
-		modal.rightButton.onClick.AddListener(modal.TouchRight);
-		modal.closeButton.onClick.AddListener(modal.Close);
+		modal.leftButton.onClick.AddListener(() => modal.mLeftButtonAction());
+		modal.rightButton.onClick.AddListener(() => modal.mRightButtonAction());
 		return modal;
-	}
-
-	public void TouchLeft()
-	{
-		mLeftButtonAction();
-	}
-
-	public void TouchRight()
-	{
-		mRightButtonAction();
 	}
 }

@@ -9,8 +9,10 @@ public class RoomUnit : SeriesUnit
 	private Vector2 gazePos;
 
 	public bool IsInnerRareOden {
-		get { return isGaze && RectTransformUtility.RectangleContainsScreenPoint(rTrans, gazePos, Camera.main); }
+		get { return isGaze && RectTransformUtility.RectangleContainsScreenPoint(rTrans, gazePos, UICamera); }
 	}
+
+	private Camera UICamera { get { return RoomSceneManager.instance.mUICamera.GetComponent<Camera>(); } }
 
 	public void StartGaze(Vector2 pos)
 	{
@@ -23,7 +25,9 @@ public class RoomUnit : SeriesUnit
 			emo.SetEmotionContinue(Emotion.eType.ODEN);
 		}
 		gazePos = pos;
-		if ((pos.x > transform.position.x) != turned) {
+		Vector2 local;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(rTrans, pos, UICamera, out local);
+		if ((local.x * 2f > rTrans.rect.xMin + rTrans.rect.xMax) != turned) {
 			Turn();
 		}
 	}

@@ -12,11 +12,6 @@ public class Dekopin : MonoBehaviour
 	private bool mIsDekopin;
 	private Action mAction;
 
-	void Start()
-	{
-		mButton.onClick.AddListener(TouchDekopin);
-	}
-
 	public void SetAction(Action action) { mAction = action; }
 
 	public bool IsDekopin() { return mIsDekopin; }

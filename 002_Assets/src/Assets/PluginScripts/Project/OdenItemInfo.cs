@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class OdenItemInfo
 {
-	private const string DATE_FORMAT = "M/d HH:mm";
+	private const string DATE_FORMAT = "yyyy/M/d HH:mm";
 
 	private OdenDealingsData.Data mData;
 	private Action<OdenItemInfo> mInfoUpdateAction;

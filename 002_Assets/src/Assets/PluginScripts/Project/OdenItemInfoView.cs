@@ -10,15 +10,9 @@ public class OdenItemInfoView : MonoBehaviour
 	public Image mItemImage;
 	public Text mTitle;
 	public Text mPrice;
-	public Button mButton;
 
 	private OdenItemInfo mInfo;
 	private Action<OdenItemInfo> mTouchAction;
-
-	void Start()
-	{
-		mButton.onClick.AddListener(TouchItem);
-	}
 
 	public void SetInfoView(OdenItemInfo info)
 	{

@@ -11,7 +11,7 @@ public class ModalStoreCoinShop : ModalBase {
 
     private bool mIsFewRequest = false;
 
-	public static void Open(bool iIsFewRequest, System.Action iCloseAction = null, bool viewCampaignBtn = true, GameObject other = null)
+	public static void Open(bool iIsFewRequest = true, System.Action iCloseAction = null, bool viewCampaignBtn = true, GameObject other = null)
 	{
 		ModalStoreCoinShop modal = ModalBase.OpenOnce<ModalStoreCoinShop>("ModalStoreCoinShop", other);
 		if (modal != null) {

@@ -8,14 +8,9 @@ public class ShopItemCell : MonoBehaviour {
 	public Image itemImage;
 	public Text coinText;
 	public Text priceText;
-	[SerializeField] Button mBuyButton;
 
 	private StoreItemData.Data data;
 	private bool mIsFromPlus;	// コイン数の＋ボタンから開いたか
-
-	void Start() {
-		mBuyButton.onClick.AddListener(TouchBuy);
-	}
 
 	public void SetData(int type, int index) {
 		data = StoreItemData.Get(index);

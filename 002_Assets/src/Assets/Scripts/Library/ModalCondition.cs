@@ -8,15 +8,12 @@ public class ModalCondition : ModalBase
 {
 	public Text titleText;
 	public Text conditionText;
-	[SerializeField]
-	private Button closeButton;
 
 	public static ModalCondition Open(string title, string condition, GameObject other = null)
 	{
 		ModalCondition modal = ModalBase.Open<ModalCondition>("ModalCondition", other);
 		modal.titleText.text = title;
 		modal.conditionText.text = condition;
-		modal.closeButton.onClick.AddListener(modal.Close);
 		return modal;
 	}
 }

@@ -11,8 +11,6 @@ public class ModalCharaLevelUp : ModalBase
 	public Text nameText;
 	public Text levelText;
 	public Text abilityText;
-	[SerializeField]
-	private Button closeButton;
 
 	/// <summary>
 	/// ガチャ結果のユニットを見る
@@ -27,7 +25,6 @@ public class ModalCharaLevelUp : ModalBase
 		modal.nameText.text = unit.name;
 		modal.levelText.text = "Lv." + unit.level + "/" + unit.max_lv.GetUncheck();
 		modal.abilityText.text = unit.ability_info;
-		modal.closeButton.onClick.AddListener(modal.Close);
 		return modal;
 	}
 }

@@ -24,7 +24,7 @@ public class DragTeamCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 		}
 		dragObj = Instantiate(gameObject, transform.root);
 		dragObj.AddComponent<CanvasGroup>().blocksRaycasts = false;	// ドロップ先に届くように
-		dragObj.transform.position = eventData.position;
+		OnDrag(eventData);
 		if (dragStartCallback != null) {
 			dragStartCallback(gameObject);
 		}
@@ -32,8 +32,9 @@ public class DragTeamCell : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
 	public void OnDrag(PointerEventData eventData)
 	{
-		if (dragObj != null) {
-			dragObj.transform.position = eventData.position;
+		Vector3 pos;
+		if (dragObj != null && RectTransformUtility.ScreenPointToWorldPointInRectangle((RectTransform)dragObj.transform, eventData.position, eventData.pressEventCamera, out pos)) {
+			dragObj.transform.position = pos;
 		}
 	}
 
