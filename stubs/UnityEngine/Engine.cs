@@ -104,12 +104,12 @@ namespace UnityEngine
 				if (Objects.Any(g => !g.destroyed && g.components.Any(c => c.GetType() == types[0]))) continue;
 				Root(types).keep = true;
 			}
+			foreach (var n in SceneObjects) new GameObject(n);
 			if (!Scenes.TryGetValue(name, out var roots))
 			{
 				Debug.Log("[Engine] scene \"" + name + "\" is not part of this code: an empty scene is loaded");
 				return;
 			}
-			foreach (var n in SceneObjects) new GameObject(n);
 			foreach (var types in roots) Root(types);
 		}
 

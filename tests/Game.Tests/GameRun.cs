@@ -82,6 +82,24 @@ public sealed class GameRun : IDisposable
 		return null;
 	}
 
+	/// <summary>Splash, the terms on a first start (agreed), then the start button.</summary>
+	public void TapStart()
+	{
+		if (WaitFor("ModalAgreement/yesButton", 20) != null) Tap("ModalCanvas/ModalAgreement/yesButton");
+		Assert.True(this.Until(() => Screen().Contains("\"Ver. "), 20));
+		Assert.True(Tap("TitleSceneManager/startObject"));
+	}
+
+	/// <summary>The start as a player makes it: the Title scene from splash to the map change (the news closed), as every other scene expects.</summary>
+	public GameRun ThroughTitle()
+	{
+		TapStart();
+		Assert.NotNull(WaitFor("ModalWebView/closeButton", 60));
+		Tap("ModalCanvas/ModalWebView/closeButton");
+		Assert.True(this.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Title", 30));
+		return this;
+	}
+
 	public void Dispose()
 	{
 		Host.Dispose();

@@ -14,6 +14,7 @@ public class ShopItemCell : MonoBehaviour {
 
 	public void SetData(int type, int index) {
 		data = StoreItemData.Get(index);
+		gameObject.name = data.product_code;	// ストアからの購入結果はこの名前に届く
 		itemImage.sprite = SpriteManager.GetSprite(SpriteManager.Atlas.None, "shop_item_" + type + (index + 1).ToString("D2"), "shop/shop");
 		coinText.text = "×" + data.item_value.ToString("#,0");
 		priceText.text = "¥" + data.price.ToString("#,0");
