@@ -103,7 +103,7 @@ public class GlobalData
 	SortieDeckContainer sortie_deck_data = new SortieDeckContainer();
 	SortieDeck room_deck;
 	public int room_slot_num, room_slot_max, room_slot_unlock_cost, sort_id, strategy_evnet_id_filter_values;
-	public List<int> rare_filter_values = new List<int>(), chara_group_filter_values = new List<int>(), attack_type_filter_values = new List<int>();
+	public List<int> rare_filter_values = new List<int> { 0, 1, 2 }, chara_group_filter_values = new List<int> { -1, 0, 1, 2, 3, 4, 5 }, attack_type_filter_values = new List<int> { 1, 2, 3 };	// 初めは全部
 	public bool teamEditFlag;
 	// ステージ
 	public List<Chapter> chapter_data = new List<Chapter>();

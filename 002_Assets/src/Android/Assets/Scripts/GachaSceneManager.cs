@@ -547,7 +547,7 @@ public class GachaSceneManager : MonoBehaviour {
     
 	public void SetMultiGachaResult(int[] iUnitIDs, int[] iItemCategory, bool[] iIsNews)
 	{
-		mCharaListCells = MultiGachaResult.GetComponentsInChildren<GachaUnitCell>();
+		mCharaListCells = MultiGachaResult.GetComponentsInChildren<GachaUnitCell>(true);
 		for (int aIndex = 0; aIndex < iUnitIDs.Length && aIndex < mCharaListCells.Length; aIndex++)
 		{
 			int aRareID = 1;

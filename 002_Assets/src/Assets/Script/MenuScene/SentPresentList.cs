@@ -176,7 +176,7 @@ public class SentPresentList
         else
         {
             //---Itemの加算数が上限をこえないかチェック
-            if( GlobalData.Get().use_item_have_number[(int)iKind] + iValue <= GlobalData.Get().ITEM_HAVE_MAX )
+            if( GlobalData.Get().use_item_have_number[(int)iKind + 1000 + 1] + iValue <= GlobalData.Get().ITEM_HAVE_MAX )
             {
                 GlobalData.Get().addItem((int)iKind + 1000 + 1, iValue);
             }

@@ -35,6 +35,7 @@ public class MasterData
 			MissionRoomData.GetInstance(), MissionShopData.GetInstance(), MissionMiniGameData.GetInstance(),
 			MissionOtherData.GetInstance(), MissionEventData.GetInstance(), MissionGachaData.GetInstance(),
 			MissionItemData.GetInstance(), MissionLibraryData.GetInstance(), MissionLoginData.GetInstance(),
+			EventStageLimitData.GetInstance(),
 		};
 	}
 
