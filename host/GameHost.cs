@@ -24,6 +24,7 @@ public sealed class GameHost : IDisposable
 		["LoginBonus"] = new[] { "LoginBonusScene" },
 		["Debug"] = new[] { "DebugScene" },
 		["Debug_MiniGame"] = new[] { "Debug_MiniGame" },
+		["Shop"] = new[] { "OdenShopManager" },
 	};
 
 	/// <summary>The objects that the game keeps across scenes (DontDestroyOnLoad); they come with the Title entry.</summary>
@@ -95,10 +96,18 @@ public sealed class GameHost : IDisposable
 		[("ModalDispatchResult", "mDispatchCellView")] = true,
 		[("LibrarySceneManager", "swipe")] = true,
 		[("SeriesView", "seriesUnit")] = false,
+		[("OdenShopManager", "mDekopin")] = true,
+		[("OdenShopManager", "mOdenItemObject")] = false,
 	};
 
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
-	public static readonly string[] SceneObjects = { "ModalCanvas", "Panel" };
+	public static readonly string[] SceneObjects = { "ModalCanvas&UnityEngine.Canvas", "Panel" };
+
+	/// <summary>(class, field) → the component class that the field's prefab or object holds, where the field names a base class.</summary>
+	public static readonly Dictionary<(string, string), string> TypeTable = new Dictionary<(string, string), string>
+	{
+		[("PresentBoxListView", "prefab_cell_")] = "PresentCell",
+	};
 
 	/// <summary>(class, button field) → the method that the scene data wires the button to (a dotted field path reaches into a serialized class).</summary>
 	public static readonly Dictionary<(string, string), string> WiringTable = new Dictionary<(string, string), string>
@@ -108,6 +117,8 @@ public sealed class GameHost : IDisposable
 		[("TitleSceneManager", "titleStartObj.modelchangeObject")] = "TouchModelChenge",
 		[("RoomSceneManager", "mUIMother")] = "TouchMother",
 		[("RoomSceneManager", "mMovieButtonObj")] = "ToucheButtonMovie",
+		[("ModalResumeCharaChange", "backImageModeBtn")] = "TouchBackImageModeBtn",
+		[("ModalResumeCharaChange", "buttonSave")] = "TouchSaveBtn",
 		[("GachaSceneManager", "gachaEndButton")] = "TouchGachaEnd",
 		[("GachaSceneManager", "replayButton")] = "TouchReplay",
 		[("GachaSceneManager", "topButton")] = "TouchButtonTop",
@@ -172,6 +183,13 @@ public sealed class GameHost : IDisposable
 		[("SeriesPanel", "seriesImage")] = "TapSeriesPanel",
 		[("ModalStory", "buttonOk")] = "OnOkButton",
 		[("ModalStory", "mSkipButton")] = "TouchButtonSkip",
+		[("ShopItemCell", "buyButton")] = "TouchBuy",
+		[("OdenItemInfoView", "button")] = "TouchItem",
+		[("Dekopin", "mButton")] = "TouchDekopin",
+		[("ModalCharaDetail", "mBuyButton")] = "TouchBuy",
+		[("OdenShopManager", "mPagePrevButton")] = "TouchPrevPage",
+		[("OdenShopManager", "mPageNextButton")] = "TouchNextPage",
+		[("ModalIncentiveCampaign", "shopBtn")] = "TouchShopBtn",
 	};
 
 	/// <summary>(class, field) → the name of the field's object in the scene data ((class, "") names a scene's root object).</summary>
@@ -216,8 +234,11 @@ public sealed class GameHost : IDisposable
 		Load(ArrayTable, Engine.ArrayLengths);
 		Load(NameTable, Engine.ObjectNames);
 		Load(WiringTable, Engine.Wiring);
+		Engine.FieldTypes.Clear();
+		foreach (var entry in TypeTable)
+			if (GameType(entry.Key.Item1) is System.Type t && GameType(entry.Value) is System.Type sub) Engine.FieldTypes[(t, entry.Key.Item2)] = sub;
 		Load(LiveTable, Engine.LiveFields);
-		Engine.SceneObjects = SceneObjects;
+		Engine.SceneObjects = SceneObjects.Select(o => o.Split('&')).Select(o => (o[0], o.Skip(1).Select(n => GameType(n) ?? typeof(Engine).Assembly.GetType(n)).ToArray())).ToArray();
 		Engine.ResourceFolders.Clear();
 		foreach (var top in new[] { "001_Script", "002_Assets" })
 			Engine.ResourceFolders.AddRange(Directory.GetDirectories(Path.Combine(ProjectRoot, top), "Resources", SearchOption.AllDirectories));

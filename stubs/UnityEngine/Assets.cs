@@ -239,10 +239,12 @@ namespace UnityEngine
 		}
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(name) };
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest { asset = LoadAsset(name, type) };
-		public T[] LoadAllAssets<T>() where T : Object => new T[0];
-		public Object[] LoadAllAssets() => new Object[0];
-		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) };
-		public Object[] LoadAssetWithSubAssets(string name, Type type) => new[] { LoadAsset(name, type) };
+		/// <summary>A placeholder bundle file may list the names of the assets it holds (the sprites of an atlas), one a line after its first line.</summary>
+		string[] Names() => Encoding.UTF8.GetString(data).Split('\n').Skip(1).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
+		public T[] LoadAllAssets<T>() where T : Object => Names().Select(n => LoadAsset<T>(n)).ToArray();
+		public Object[] LoadAllAssets() => Names().Select(n => LoadAsset(n)).ToArray();
+		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => new[] { LoadAsset<T>(name) }.Concat(LoadAllAssets<T>()).ToArray();
+		public Object[] LoadAssetWithSubAssets(string name, Type type) => new[] { LoadAsset(name, type) }.Concat(Names().Select(n => LoadAsset(n, type))).ToArray();
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 	/// <summary>A manifest bundle's placeholder file lists its bundle names, one a line; a name not listed has the zero hash, as in Unity.</summary>

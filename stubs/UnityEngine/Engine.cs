@@ -20,11 +20,13 @@ namespace UnityEngine
 		/// <summary>(class, field) → true where a field of a project component type is a live object of the scene (its blank object is active),
 		/// false where a GameObject field is a prefab (a blank prefab, not in the scene). Else a project component field is a prefab and a GameObject field a live object.</summary>
 		public static readonly Dictionary<(Type, string), bool> LiveFields = new Dictionary<(Type, string), bool>();
-		/// <summary>Plain objects that every scene holds, by name (such as the canvas that modals open in).</summary>
-		public static string[] SceneObjects = new string[0];
+		/// <summary>(class, field) → the component type that the field's object holds in the scene or prefab data, where it is a subclass of the field's type.</summary>
+		public static readonly Dictionary<(Type, string), Type> FieldTypes = new Dictionary<(Type, string), Type>();
+		/// <summary>Plain objects that every scene holds, by name and components (such as the canvas that modals open in).</summary>
+		public static (string name, Type[] types)[] SceneObjects = new (string, Type[])[0];
 		/// <summary>(class, field) → the name the scene data gives the field's object ((class, "") names a scene's root object); else the field's (class's) name.</summary>
 		public static readonly Dictionary<(Type, string), string> ObjectNames = new Dictionary<(Type, string), string>();
-		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to.</summary>
+		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to ("Method(arg)" passes one argument).</summary>
 		public static readonly Dictionary<(Type, string), string> Wiring = new Dictionary<(Type, string), string>();
 		/// <summary>Folders searched by Resources.Load, as Unity's Resources folders.</summary>
 		public static readonly List<string> ResourceFolders = new List<string>();
@@ -104,7 +106,7 @@ namespace UnityEngine
 				if (Objects.Any(g => !g.destroyed && g.components.Any(c => c.GetType() == types[0]))) continue;
 				Root(types).keep = true;
 			}
-			foreach (var n in SceneObjects) new GameObject(n);
+			foreach (var o in SceneObjects) new GameObject(o.name, o.types);
 			if (!Scenes.TryGetValue(name, out var roots))
 			{
 				Debug.Log("[Engine] scene \"" + name + "\" is not part of this code: an empty scene is loaded");
@@ -359,12 +361,12 @@ namespace UnityEngine
 				var ft = f.FieldType;
 				if (f.GetValue(target) != null) continue;
 				var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-				bool live = LiveFields.TryGetValue((f.DeclaringType, f.Name), out var l) ? l : !Project(et ?? ft);
+				bool live = Lookup(LiveFields, target, f, out var l) ? l : !Project(et ?? ft);
 				if (ft == typeof(string)) f.SetValue(target, "");
 				else if (et != null && (typeof(Object).IsAssignableFrom(et) || SerializableClass(et)))
 				{
-					ArrayLengths.TryGetValue((f.DeclaringType, f.Name), out int n);
-					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(f) + i, chain, live, false)).ToArray();
+					Lookup(ArrayLengths, target, f, out int n);
+					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(target, f) + i, chain, live, false)).ToArray();
 					if (ft.IsArray)
 					{
 						var arr = Array.CreateInstance(et, n);
@@ -378,13 +380,26 @@ namespace UnityEngine
 						f.SetValue(target, list);
 					}
 				}
-				else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(et, 0));
-				else if (et != null) f.SetValue(target, Activator.CreateInstance(ft));
-				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft)) f.SetValue(target, Blank(owner, ft, Name(f), chain, live, true));
+				else if (et != null)
+				{
+					Lookup(ArrayLengths, target, f, out int n);
+					var arr = Array.CreateInstance(et, n);
+					f.SetValue(target, ft.IsArray ? arr : Activator.CreateInstance(ft, arr));
+				}
+				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft)) f.SetValue(target, Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true));
 			}
 		}
 
-		static string Name(FieldInfo f) => ObjectNames.TryGetValue((f.DeclaringType, f.Name), out var n) ? n : f.Name;
+		static string Name(object target, FieldInfo f) => Lookup(ObjectNames, target, f, out var n) ? n : f.Name;
+
+		/// <summary>A table's entry for the field, by the class of the object that holds it or any class up to the field's own.</summary>
+		static bool Lookup<V>(Dictionary<(Type, string), V> table, object target, FieldInfo f, out V value)
+		{
+			for (var t = target.GetType(); t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
+				if (table.TryGetValue((t, f.Name), out value)) return true;
+			value = default(V);
+			return false;
+		}
 
 		static bool Project(Type type) => typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
 
@@ -447,8 +462,10 @@ namespace UnityEngine
 					if (v == null && t.GetField(w.Key.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
 						v = c.transform.Find(w.Key.Item2)?.gameObject ?? Child(c.gameObject, w.Key.Item2);
 					var button = v as UI.Button ?? (v as GameObject)?.GetComponent<UI.Button>() ?? (v as Component)?.GetComponent<UI.Button>();
-					var m = FindMethod(c.GetType(), w.Value, 0);
-					if (button != null && m != null) button.onClick.AddListener(() => { try { m.Invoke(c, null); } catch (TargetInvocationException e) { Report(e.InnerException); } });
+					var call = w.Value.TrimEnd(')').Split('(');
+					var m = FindMethod(c.GetType(), call[0], call.Length - 1);
+					var args = call.Length == 1 ? null : new[] { Convert.ChangeType(call[1], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+					if (button != null && m != null) button.onClick.AddListener(() => { try { m.Invoke(c, args); } catch (TargetInvocationException e) { Report(e.InnerException); } });
 				}
 		}
 

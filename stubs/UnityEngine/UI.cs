@@ -126,7 +126,7 @@ namespace UnityEngine.UI
 		{
 			get
 			{
-				if (contentValue == null) { contentValue = (RectTransform)new GameObject("Content").transform; contentValue.SetParent(transform, false); }
+				if (contentValue == null) contentValue = (RectTransform)Engine.Child(gameObject, "Content").transform;
 				return contentValue;
 			}
 			set => contentValue = value;

@@ -95,20 +95,24 @@ public class StageTests
 	}
 
 	[Fact]
-	public void AnEventStageRefusesATeamOutsideTheEventsLimit()
+	public void AnEventStageListsItsAllowedUnitsAndRefusesATeamOutsideThem()
 	{
 		using var run = new GameRun().ThroughTitle();
 		GlobalData.Get().eventId = 1;
 		OpenStage(run);
 		Assert.Equal("イベント球場", Text(First + "text_stage_name_"));
 		Assert.True(run.Tap(First + "image_favorite_unit_btn"));
-		System.Console.WriteLine(run.Screen());
-		System.Console.WriteLine(string.Join("\n", Engine.Exceptions));
+		const string list = "ModalCanvas/ModalStrategyUnitList/mCharaListParent/UnitList(Clone)/mGridLayout/";
+		Assert.NotNull(GameHost.Find(list + "Unit1"));
+		Assert.Null(GameHost.Find(list + "Unit2"));
+		run.Tap("ModalCanvas/ModalStrategyUnitList/close");
+		run.Wait(0.5f);
 		Next(run);
 		Assert.True(run.Tap(Second + "startButton"));
 		Assert.Equal("このイベントにはカラ松とチョロ松しか出撃できません", Text("ModalCanvas/ModalMessage/messageText"));
 		Assert.DoesNotContain("sortie/main_flag", run.Server.Requests);
 		Assert.Equal(30, GlobalData.Get().stage_cost_point);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
