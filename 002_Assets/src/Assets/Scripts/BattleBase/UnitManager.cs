@@ -49,7 +49,7 @@ public class UnitManager : MonoBehaviour
 
 	public void addUnitAlly(int unit_id, int kind, int sortie_id)
 	{
-		UnitBase.createObject(allyBornPosition, unitRoot, GlobalData.Get().GetUnitData(unit_id, kind), ++obj_id_, 0);
+		UnitBase.createObject(allyBornPosition, unitRoot, GlobalData.Get().GetUnitData(unit_id, kind), ++obj_id_, 0).setState(UnitBase.STATE_WALK);
 	}
 
 	public bool IsAttackable(UnitBase unit)
@@ -94,9 +94,10 @@ public class UnitManager : MonoBehaviour
 		return nearest;
 	}
 
+	// 幽霊参照用オブジェクトは攻撃もされもしない (歩いて画面外で消える)
 	private static bool IsTarget(UnitBase unit, UnitBase target)
 	{
-		return target.Affiliat != unit.Affiliat && target.IsAttackTarget && target.unitData.boss_flag != kBossFlagTypeGhost
+		return target.Affiliat != unit.Affiliat && target.IsAttackTarget && target.unitData.boss_flag != kBossFlagTypeGhost && unit.unitData.boss_flag != kBossFlagTypeGhost
 			&& (UnitBase.KIND_OBJECT_ALLY <= target.unitData.kind || 0f < GetAttackDamageRate(unit, target));
 	}
 }
