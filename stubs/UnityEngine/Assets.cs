@@ -79,15 +79,17 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; }
 		public float time { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
+		double endsAt = double.MinValue;
+		/// <summary>A clip plays for its length (a loop until stopped).</summary>
+		public bool isPlaying => Time.time < endsAt || (loop && endsAt != double.MinValue);
+		public void Play() => endsAt = clip == null ? double.MinValue : Time.time + clip.length;
 		public void Play(ulong delay) => Play();
 		public void PlayDelayed(float delay) => Play();
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = clip != null; }
+		public void PlayOneShot(AudioClip clip) => endsAt = Math.Max(endsAt, Time.time + (clip == null ? 0f : clip.length));
+		public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
+		public void Stop() => endsAt = double.MinValue;
+		public void Pause() => Stop();
+		public void UnPause() => Play();
 	}
 
 	/// <summary>Animation state is kept: a state's normalizedTime grows by 1 a second of game time.</summary>

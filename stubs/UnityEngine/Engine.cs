@@ -53,6 +53,7 @@ namespace UnityEngine
 			}
 			Objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); Exceptions.Clear();
 			pendingScene = null; activeScene = "";
+			AndroidJavaObject.JavaClasses.Clear();
 			Time.Reset();
 			PlayerPrefs.Reload();
 		}
@@ -420,13 +421,16 @@ namespace UnityEngine
 				// the scene's one object of that name and type, when another component of the scene already refers to it
 				if (shared && project)
 				{
-					var same = Tree(owner.transform.root.gameObject).FirstOrDefault(g => g.filled && g.name == name && g.components.Any(type.IsInstanceOfType));
+					var same = Tree(owner.transform.root.gameObject).FirstOrDefault(g => g.filled && g.name == name.Split('/').Last() && g.components.Any(type.IsInstanceOfType));
 					if (same != null) return same.components.First(type.IsInstanceOfType);
 				}
 				if (!live && !project) return type == typeof(GameObject) ? Assets.Blank(type, name) : ((GameObject)Assets.Blank(typeof(GameObject), name)).GetComponent(type);
-				var go = new GameObject(name, owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
+				// a name with a path places the object under the objects of that path, as the scene data does
+				var parent = owner;
+				foreach (var part in name.Split('/').SkipLast(1)) parent = parent.transform.Find(part)?.gameObject ?? Child(parent, part);
+				var go = new GameObject(name.Split('/').Last(), owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
 				if (!live) go.activeSelfValue = false;
-				go.transform.SetParent(owner.transform, false);
+				go.transform.SetParent(parent.transform, false);
 				if (type == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
 				var c = (Component)Activator.CreateInstance(type, true);

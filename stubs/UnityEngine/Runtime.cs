@@ -142,13 +142,18 @@ namespace UnityEngine
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
 	}
 
+	/// <summary>There is no Java runtime: a class answers null/default, unless a stand-in for it is registered (only a test's own call registers one).</summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) => default(T);
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default(T);
+		/// <summary>Java class name → a stand-in that answers (method, arguments).</summary>
+		public static readonly Dictionary<string, Func<string, object[], object>> JavaClasses = new Dictionary<string, Func<string, object[], object>>();
+		readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		object Invoke(string methodName, object[] args) => JavaClasses.TryGetValue(className, out var f) ? f(methodName, args) : null;
+		public void Call(string methodName, params object[] args) => Invoke(methodName, args);
+		public T Call<T>(string methodName, params object[] args) => Invoke(methodName, args) is T t ? t : default(T);
+		public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
+		public T CallStatic<T>(string methodName, params object[] args) => Invoke(methodName, args) is T t ? t : default(T);
 		public T Get<T>(string fieldName) => default(T);
 		public T GetStatic<T>(string fieldName) => default(T);
 		public void Dispose() { }

@@ -1,0 +1,111 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LibraryTests
+{
+	/// <summary>The Library scene after the Title flow, its notice of released voices closed.</summary>
+	static (GameRun, LibrarySceneManager) Library()
+	{
+		var run = new GameRun().ThroughTitle();
+		run.Host.Command("scene Library", Console.Out);
+		Assert.NotNull(run.WaitFor("ModalMessage/okButton", 5));
+		Assert.Contains("\"新しいボイスが開放されました\"", run.Screen());
+		run.Tap("ModalCanvas/ModalMessage/okButton");
+		run.Wait(1);
+		var library = UnityEngine.Object.FindObjectOfType<LibrarySceneManager>();
+		// the scene data holds listChangeButton in a header that CharaListSet hides; the engine's blank puts it on the scene root
+		library.listChangeButton.transform.SetParent(new GameObject("Header").transform, false);
+		return (run, library);
+	}
+
+	static void Press(Transform cell) => cell.GetComponentInChildren<Button>().onClick.Invoke();
+
+	static int VoicesPlayed() => SoundManager.Instance.voiceAudioSource.GetComponents<AudioSource>().Length - 1;
+
+	[Fact]
+	public void TheSeriesListOpensASeriesWithItsOwnedCharactersAndStoryAndACharacterPlaysItsVoice()
+	{
+		var (run, library) = Library();
+		using var _ = run;
+		Assert.True(run.Tap("Header/listChangeButton"));
+		Assert.True(library.seriesList.activeSelf);
+		// three series in the master data; the one whose first character is not shown is left out
+		Assert.Equal(2, library.seriesListParent.GetComponentsInChildren<SeriesPanel>().Length);
+		Assert.True(run.Tap("LibrarySceneManager/seriesListParent/SeriesPanel(Clone)/seriesImage"));
+		run.Wait(1);
+		var screen = run.Screen();
+		Assert.Contains("seriesView/backImage [battle_bg_series_bg_03]", screen);
+		Assert.Contains("seriesView/unitsParent/unit_1/", screen);
+		Assert.Contains("seriesView/unitsParent/unit_2/", screen);
+		Assert.DoesNotContain("seriesView/unitsParent/unit_3/", screen);
+		Assert.Contains("StoryButtonMenu/StoryButtons/Story01/Text", screen);
+		Assert.DoesNotContain("StoryButtons/Story02/Text", screen);
+
+		library.TouchStoryButton(0);
+		run.Wait(1);
+		Assert.Contains("ModalStory/textMessage \"イベント開幕だ！\"", run.Screen());
+		run.Tap("ModalCanvas/ModalStory/buttonOk");
+		Assert.Contains("ModalStory/textMessage \"みんな、準備はいいか？\"", run.Screen());
+		run.Tap("ModalCanvas/ModalStory/buttonOk");
+		run.Wait(1);
+		Assert.Null(GameHost.Find("ModalCanvas/ModalStory"));
+
+		Assert.True(run.Tap("LibrarySceneManager/seriesView/ButtonBack"));
+		Assert.False(library.seriesView.gameObject.activeSelf);
+		Assert.True(library.seriesList.activeSelf);
+		Assert.DoesNotContain("StoryButtonMenu", run.Screen());
+
+		run.Tap("Header/listChangeButton");
+		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
+		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)"));
+		Assert.Contains("LibrarySceneManager/charaNameText \"おそ松\"", run.Screen());
+		library.TouchVoiceButton(0);
+		Assert.Equal(1, VoicesPlayed());
+		Assert.True(run.Tap("LibrarySceneManager/charaView/ButtonBack"));
+		Assert.True(library.charaList.activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void OwnedCharactersAndReleasedVoicesOpenWhileLockedVoicesShowTheirCondition()
+	{
+		var (run, library) = Library();
+		using var _ = run;
+		var groups = library.charaGroupListParent;
+		// groups 1 and 2 hold an owned character; group 3 holds none and stays locked
+		Assert.True(groups.GetChild(0).GetComponentInChildren<Button>().interactable);
+		Assert.False(groups.GetChild(2).GetComponentInChildren<Button>().interactable);
+
+		Press(groups.GetChild(0));
+		Press(library.charaListParent.GetChild(0));
+		Assert.True(library.charaView.activeSelf);
+		// condition met, not yet heard: the first play is reported, the voice plays and is released from then on
+		library.TouchVoiceButton(1);
+		Assert.Equal(1, VoicesPlayed());
+		Assert.Equal(3, UserUnitVoices.Get(0, 0).VoiceLocks[1]);
+		Assert.True(run.Until(() => run.Server.LastBody.ContainsKey("voice/first_play"), 5));
+		Assert.Equal("kind=1&unit_id=1&voice_lock=2", run.Server.LastBody["voice/first_play"]);
+		// released from now on: it plays without a request; a voice the character does not have: nothing
+		library.TouchVoiceButton(1);
+		library.TouchVoiceButton(2);
+		Assert.Equal(1, VoicesPlayed());
+		Assert.Single(run.Server.Requests, "voice/first_play");
+
+		run.Tap("LibrarySceneManager/charaView/ButtonBack");
+		run.Tap("LibrarySceneManager/charaList/ButtonBack");
+		Press(groups.GetChild(1));
+		Press(library.charaListParent.GetChild(0));
+		Assert.Contains("LibrarySceneManager/charaNameText \"カラ松\"", run.Screen());
+		// condition not met: its condition is shown and nothing plays
+		run.Wait(1.5f);
+		library.TouchVoiceButton(1);
+		Assert.Equal(0, VoicesPlayed());
+		run.Wait(1);
+		var screen = run.Screen();
+		Assert.Contains("ModalCondition/titleText \"攻撃ボイスの開放条件\"", screen);
+		Assert.Contains("ModalCondition/conditionText \"ステージ3をクリアする\"", screen);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
