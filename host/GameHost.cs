@@ -1,5 +1,5 @@
-// Plays Unity's part for the game: the scene table (scene name → root components), the serialized array lengths,
-// the server stand-in, the frames, touches and the printed screen. The tests start the game through this class too.
+// Plays Unity's part for the game: the scene table (scene name → root components), the small tables that stand in for the scene
+// and prefab data that is not written, the server stand-in, the frames, touches and the printed screen. The tests start the game through this class too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -180,7 +180,7 @@ public sealed class GameHost : IDisposable
 		[("LibrarySceneManager", "charaList/ButtonBack")] = "TouchButtonBackToTop",
 		[("LibrarySceneManager", "charaView/ButtonBack")] = "TouchButtonBackToCharaList",
 		[("LibrarySceneManager", "charaImage")] = "TouchNextAnime",
-		[("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice1")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice2")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice3")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice4")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice5")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice6")] = "TouchVoiceButton", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice7")] = "TouchVoiceButton",
+		[("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice1")] = "TouchVoiceButton(0)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice2")] = "TouchVoiceButton(1)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice3")] = "TouchVoiceButton(2)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice4")] = "TouchVoiceButton(3)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice5")] = "TouchVoiceButton(4)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice6")] = "TouchVoiceButton(5)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice7")] = "TouchVoiceButton(6)",
 		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu")] = "TouchVoiceMenuButton",
 		[("LibraryUnlockStateIcon", "charaView/CastName")] = "",
 		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon1")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon2")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon3")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon4")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon5")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "",
@@ -206,6 +206,7 @@ public sealed class GameHost : IDisposable
 		[("FadeManager", "")] = "FadeCanvas",
 		[("AssetManager", "")] = "abManager",
 		[("FadeManager", "zoomImage")] = "ImageZoom",
+		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
 	};
 
 	public static readonly Assembly Game = Assembly.Load("Game");

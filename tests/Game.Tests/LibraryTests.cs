@@ -15,8 +15,6 @@ public class LibraryTests
 		run.Tap("ModalCanvas/ModalMessage/okButton");
 		run.Wait(1);
 		var library = UnityEngine.Object.FindObjectOfType<LibrarySceneManager>();
-		// the scene data holds listChangeButton in a header that CharaListSet hides; the engine's blank puts it on the scene root
-		library.listChangeButton.transform.SetParent(new GameObject("Header").transform, false);
 		return (run, library);
 	}
 
@@ -29,7 +27,7 @@ public class LibraryTests
 	{
 		var (run, library) = Library();
 		using var _ = run;
-		Assert.True(run.Tap("Header/listChangeButton"));
+		Assert.True(run.Tap("LibrarySceneManager/Header/listChangeButton"));
 		Assert.True(library.seriesList.activeSelf);
 		// three series in the master data; the one whose first character is not shown is left out
 		Assert.Equal(2, library.seriesListParent.GetComponentsInChildren<SeriesPanel>().Length);
@@ -57,7 +55,7 @@ public class LibraryTests
 		Assert.True(library.seriesList.activeSelf);
 		Assert.DoesNotContain("StoryButtonMenu", run.Screen());
 
-		run.Tap("Header/listChangeButton");
+		run.Tap("LibrarySceneManager/Header/listChangeButton");
 		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
 		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)"));
 		Assert.Contains("LibrarySceneManager/charaNameText \"おそ松\"", run.Screen());

@@ -4,8 +4,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ShopTests
+public class ShopTests : System.IDisposable
 {
+	// a new process starts without the billing plug-in's Java object, which BindingPurchase keeps in a static field
+	public void Dispose() => typeof(BindingPurchase).GetField("iab", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+
 	const string Coin = "ModalCanvas/ModalStoreCoinShop/cellParent/", Detail = "ModalCanvas/ModalCharaDetail/";
 
 	static string Text(string path) => GameHost.Find(path).GetComponent<Text>().text;
@@ -59,6 +62,28 @@ public class ShopTests
 		Assert.Equal(coin, gd.getStoreCoin());
 		Assert.False(gd.NowNetWorkFlag);
 		Assert.NotNull(GameHost.Find("ModalCanvas/ModalStoreCoinShop/close"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void APurchaseTheStoreStandInCompletesGrantsItsPaidCoinsAndIsConsumed()
+	{
+		using var run = new GameRun();
+		PurchasePlugin.Install();	// before the Title's purchase check
+		run.ThroughTitle();
+		var gd = GlobalData.Get();
+		uint paid = gd.store_coin;
+		Command(run, "call ModalStoreCoinShop.Open false");
+		Assert.True(run.Tap(Coin + "coin_002/buyButton"));
+		Assert.True(gd.NowNetWorkFlag);	// waits for the store
+		Assert.Equal(gd.user_id, PurchasePlugin.Pending["coin_002"]);
+		run.Wait(2);
+		Assert.Equal(paid, gd.store_coin);
+
+		Assert.True(PurchasePlugin.Complete("coin_002"));
+		Assert.Equal(paid + 55, gd.store_coin);
+		Assert.Contains("\"productId\":\"coin_002\"", Assert.Single(PurchasePlugin.Consumed));
+		Assert.False(gd.NowNetWorkFlag);
 		Assert.Empty(Engine.Exceptions);
 	}
 
