@@ -46,12 +46,12 @@ public sealed class GameRun : IDisposable
 		return to;
 	}
 
-	/// <summary>A new process would start without the game's static singletons: drop them (the ones that hold a game object).</summary>
+	/// <summary>A new process would start without the game's static singletons and Java objects: drop them.</summary>
 	static void ForgetSingletons()
 	{
 		foreach (var type in GameHost.Game.GetTypes().Where(t => !t.ContainsGenericParameters))
 			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsInitOnly && !f.IsLiteral && f.FieldType.Assembly == GameHost.Game && f.FieldType.IsClass) f.SetValue(null, null);
+				if (!f.IsInitOnly && !f.IsLiteral && (f.FieldType.Assembly == GameHost.Game && f.FieldType.IsClass || f.FieldType == typeof(AndroidJavaObject))) f.SetValue(null, null);
 	}
 
 	public void Wait(float seconds) => Host.Wait(seconds);

@@ -4,11 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ShopTests : System.IDisposable
+public class ShopTests
 {
-	// a new process starts without the billing plug-in's Java object, which BindingPurchase keeps in a static field
-	public void Dispose() => typeof(BindingPurchase).GetField("iab", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-
 	const string Coin = "ModalCanvas/ModalStoreCoinShop/cellParent/", Detail = "ModalCanvas/ModalCharaDetail/";
 
 	static string Text(string path) => GameHost.Find(path).GetComponent<Text>().text;
