@@ -109,6 +109,23 @@ public sealed class GameHost : IDisposable
 		[("PresentBoxListView", "prefab_cell_")] = "PresentCell",
 	};
 
+	/// <summary>(class, field) → the size (width, height) of the field's object, where the code lays out by it.</summary>
+	public static readonly Dictionary<(string, string), (float, float)> SizeTable = new Dictionary<(string, string), (float, float)>
+	{
+		[("PresentBoxListView", "scroll_rect_")] = (640f, 1024f),
+	};
+
+	/// <summary>(class, path) → the component that the child at that path holds ("": a plain object), where the code finds children by name or by looking through them.</summary>
+	public static readonly Dictionary<(string, string), string> ChildTable = new Dictionary<(string, string), string>
+	{
+		[("GachaSceneManager", "MultiGachaResult/cell0")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell1")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell2")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell3")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell4")] = "GachaUnitCell",
+		[("LibraryUnlockStateIcon", "charaView/CastName")] = "UnityEngine.UI.Text", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon1")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon2")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon3")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon4")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon5")] = "UnityEngine.UI.Image",
+		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "UnityEngine.UI.Image", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story01")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story02")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story03")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story04")] = "UnityEngine.UI.Button",
+		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story05")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story06")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story07")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story08")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story09")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story10")] = "UnityEngine.UI.Button",
+		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story11")] = "UnityEngine.UI.Button",
+		[("GachaSceneManager", "MultiGachaResult/cell5")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell6")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell7")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell8")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell9")] = "GachaUnitCell",
+	};
+
 	/// <summary>(class, button field) → the method that the scene data wires the button to (a dotted field path reaches into a serialized class).</summary>
 	public static readonly Dictionary<(string, string), string> WiringTable = new Dictionary<(string, string), string>
 	{
@@ -182,10 +199,7 @@ public sealed class GameHost : IDisposable
 		[("LibrarySceneManager", "charaImage")] = "TouchNextAnime",
 		[("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice1")] = "TouchVoiceButton(0)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice2")] = "TouchVoiceButton(1)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice3")] = "TouchVoiceButton(2)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice4")] = "TouchVoiceButton(3)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice5")] = "TouchVoiceButton(4)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice6")] = "TouchVoiceButton(5)", [("LibrarySceneManager", "charaView/VoiceButtonMenu/VoiceButtons/Voice7")] = "TouchVoiceButton(6)",
 		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu")] = "TouchVoiceMenuButton",
-		[("LibraryUnlockStateIcon", "charaView/CastName")] = "",
-		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon1")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon2")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon3")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon4")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon5")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "",
 		[("SiriesStory", "StoryButtonMenu")] = "TouchStoryMenuButton",
-		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story01")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story02")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story03")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story04")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story05")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story06")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story07")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story08")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story09")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story10")] = "", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story11")] = "",
 		[("SeriesView", "whistleButton")] = "Whistle",
 		[("SeriesView", "ButtonBack")] = "TouchBack",
 		[("SeriesPanel", "seriesImage")] = "TapSeriesPanel",
@@ -207,6 +221,7 @@ public sealed class GameHost : IDisposable
 		[("AssetManager", "")] = "abManager",
 		[("FadeManager", "zoomImage")] = "ImageZoom",
 		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
+		[("GachaUIList", "uiParent")] = "scroll/Content",
 	};
 
 	public static readonly Assembly Game = Assembly.Load("Game");
@@ -243,6 +258,12 @@ public sealed class GameHost : IDisposable
 		Load(ArrayTable, Engine.ArrayLengths);
 		Load(NameTable, Engine.ObjectNames);
 		Load(WiringTable, Engine.Wiring);
+		Engine.Sizes.Clear();
+		foreach (var entry in SizeTable)
+			if (GameType(entry.Key.Item1) is System.Type t) Engine.Sizes[(t, entry.Key.Item2)] = new Vector2(entry.Value.Item1, entry.Value.Item2);
+		Engine.Children.Clear();
+		foreach (var entry in ChildTable)
+			if (GameType(entry.Key.Item1) is System.Type t) Engine.Children[(t, entry.Key.Item2)] = entry.Value == "" ? null : GameType(entry.Value) ?? typeof(Engine).Assembly.GetType(entry.Value);
 		Engine.FieldTypes.Clear();
 		foreach (var entry in TypeTable)
 			if (GameType(entry.Key.Item1) is System.Type t && GameType(entry.Value) is System.Type sub) Engine.FieldTypes[(t, entry.Key.Item2)] = sub;

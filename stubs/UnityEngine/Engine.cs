@@ -22,6 +22,10 @@ namespace UnityEngine
 		public static readonly Dictionary<(Type, string), bool> LiveFields = new Dictionary<(Type, string), bool>();
 		/// <summary>(class, field) → the component type that the field's object holds in the scene or prefab data, where it is a subclass of the field's type.</summary>
 		public static readonly Dictionary<(Type, string), Type> FieldTypes = new Dictionary<(Type, string), Type>();
+		/// <summary>(class, field) → the size of the field's object in the scene data, where the code lays out by it.</summary>
+		public static readonly Dictionary<(Type, string), Vector2> Sizes = new Dictionary<(Type, string), Vector2>();
+		/// <summary>(class, path) → the component that the child at that path holds in the scene data (null: a plain object).</summary>
+		public static readonly Dictionary<(Type, string), Type> Children = new Dictionary<(Type, string), Type>();
 		/// <summary>Plain objects that every scene holds, by name and components (such as the canvas that modals open in).</summary>
 		public static (string name, Type[] types)[] SceneObjects = new (string, Type[])[0];
 		/// <summary>(class, field) → the name the scene data gives the field's object ((class, "") names a scene's root object); else the field's (class's) name.</summary>
@@ -131,9 +135,22 @@ namespace UnityEngine
 			c.gameObject = go;
 			go.components.Add(c);
 			Fill(c, new HashSet<Type> { type });
+			MakeChildren(c);
 			Wire(c);
 			if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
 			return c;
+		}
+
+		static void MakeChildren(Component c)
+		{
+			for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (var child in Children.Where(e => e.Key.Item1 == t))
+				{
+					var go = c.gameObject;
+					foreach (var part in child.Key.Item2.Split('/'))
+						go = go.transform.children.Select(x => x.gameObject).FirstOrDefault(g => g.name == part) ?? Child(go, part);
+					if (child.Value != null && go.GetComponents<Component>().All(x => !child.Value.IsInstanceOfType(x))) AddComponent(go, child.Value);
+				}
 		}
 
 		static void Wake(MonoBehaviour b)
@@ -387,7 +404,12 @@ namespace UnityEngine
 					var arr = Array.CreateInstance(et, n);
 					f.SetValue(target, ft.IsArray ? arr : Activator.CreateInstance(ft, arr));
 				}
-				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft)) f.SetValue(target, Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true));
+				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft))
+				{
+					var value = Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true);
+					if (Lookup(Sizes, target, f, out var size) && ((value as Component)?.transform ?? (value as GameObject)?.transform) is RectTransform rt) rt.sizeDelta = size;
+					f.SetValue(target, value);
+				}
 			}
 		}
 
@@ -428,9 +450,14 @@ namespace UnityEngine
 				// a name with a path places the object under the objects of that path, as the scene data does
 				var parent = owner;
 				foreach (var part in name.Split('/').SkipLast(1)) parent = parent.transform.Find(part)?.gameObject ?? Child(parent, part);
-				var go = new GameObject(name.Split('/').Last(), owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
-				if (!live) go.activeSelfValue = false;
-				go.transform.SetParent(parent.transform, false);
+				// a bare object that a path already placed there is the field's own object
+				var go = parent.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.filled && g.name == name.Split('/').Last() && g.components.Count == 1);
+				if (go == null)
+				{
+					go = new GameObject(name.Split('/').Last(), owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
+					if (!live) go.activeSelfValue = false;
+					go.transform.SetParent(parent.transform, false);
+				}
 				if (type == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
 				var c = (Component)Activator.CreateInstance(type, true);
@@ -438,6 +465,7 @@ namespace UnityEngine
 				go.components.Add(c);
 				if (c is UI.Image image) image.sprite = new Sprite { name = name };
 				Fill(c, new HashSet<Type>(chain) { type });
+				MakeChildren(c);
 				Wire(c);
 				if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
 				return c;

@@ -126,7 +126,7 @@ namespace UnityEngine.UI
 		{
 			get
 			{
-				if (contentValue == null) contentValue = (RectTransform)Engine.Child(gameObject, "Content").transform;
+				if (contentValue == null) contentValue = (RectTransform)(transform.Find("Content") ?? Engine.Child(gameObject, "Content").transform);
 				return contentValue;
 			}
 			set => contentValue = value;

@@ -7,7 +7,7 @@ using Xunit;
 public class GachaTests
 {
 	const string Scene = "GachaSceneManager/";
-	const string Page = Scene + "uiList/uiParent/BeforPlayUI(Clone)/";
+	const string Page = Scene + "uiList/scroll/Content/BeforPlayUI(Clone)/";
 
 	/// <summary>The way into the Gacha scene that this code holds: the gacha button of the battle's loss tips, which loads the gacha settings.</summary>
 	static void EnterGacha(GameRun run)
@@ -15,15 +15,6 @@ public class GachaTests
 		LoseTips.Open();
 		Assert.True(run.Tap("ModalCanvas/LoseTipsPanel/gachaButton"));
 		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "Gacha", 5));
-		// scene data that the engine's tables cannot hold: the scroll's content is the page parent; the ten result cells
-		var scene = Object.FindObjectOfType<GachaSceneManager>();
-		scene.uiList.scroll.content = (RectTransform)scene.uiList.uiParent;
-		for (int i = 0; i < 10; i++)
-		{
-			var cell = new GameObject("cell" + i);
-			cell.transform.SetParent(scene.MultiGachaResult.transform, false);
-			cell.AddComponent<GachaUnitCell>();
-		}
 		run.Wait(2);
 	}
 

@@ -15,12 +15,6 @@ public class PresentTests
 		var data = GameRun.CopyServerData();
 		var run = new GameRun(serverData: data).ThroughTitle();
 		GameHost.Call("ModalPresentBox.Open", new[] { "0" });
-		// The prefab data the engine's tables cannot give: the list's cell prefab is a PresentCell, and the list is ten rows high.
-		foreach (var view in GameHost.Find(Box.TrimEnd('/')).GetComponentsInChildren<PresentBoxListView>(true))
-		{
-			view.PrefabCell = Resources.Load<GameObject>("PresentCell").GetComponent<PresentCell>();
-			((RectTransform)view.ScrollRectComponent.transform).sizeDelta = new Vector2(640f, 1024f);
-		}
 		Assert.True(run.Until(() => Shown("present_list_view_").Length > 0, 10));
 		return (run, data);
 	}
