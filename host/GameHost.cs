@@ -103,10 +103,11 @@ public sealed class GameHost : IDisposable
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
 	public static readonly string[] SceneObjects = { "ModalCanvas&UnityEngine.Canvas", "Panel" };
 
-	/// <summary>(class, field) → the component class that the field's prefab or object holds, where the field names a base class.</summary>
+	/// <summary>(class, field) → the component class that the field's prefab or object holds, where the field names a base class or a GameObject ("Scene:field": in that scene alone).</summary>
 	public static readonly Dictionary<(string, string), string> TypeTable = new Dictionary<(string, string), string>
 	{
 		[("PresentBoxListView", "prefab_cell_")] = "PresentCell",
+		[("SeriesView", "Room:seriesUnit")] = "RoomUnit",
 	};
 
 	/// <summary>(class, field) → the size (width, height) of the field's object, where the code lays out by it.</summary>

@@ -407,6 +407,7 @@ namespace UnityEngine
 				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft))
 				{
 					var value = Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true);
+					if (ft == typeof(GameObject) && value is Component held) value = held.gameObject;
 					if (Lookup(Sizes, target, f, out var size) && ((value as Component)?.transform ?? (value as GameObject)?.transform) is RectTransform rt) rt.sizeDelta = size;
 					f.SetValue(target, value);
 				}
@@ -415,11 +416,12 @@ namespace UnityEngine
 
 		static string Name(object target, FieldInfo f) => Lookup(ObjectNames, target, f, out var n) ? n : f.Name;
 
-		/// <summary>A table's entry for the field, by the class of the object that holds it or any class up to the field's own.</summary>
+		/// <summary>A table's entry for the field, by the class of the object that holds it or any class up to the field's own;
+		/// an entry "Scene:field" holds in that scene alone, as its scene data does.</summary>
 		static bool Lookup<V>(Dictionary<(Type, string), V> table, object target, FieldInfo f, out V value)
 		{
 			for (var t = target.GetType(); t != null && t != f.DeclaringType.BaseType; t = t.BaseType)
-				if (table.TryGetValue((t, f.Name), out value)) return true;
+				if (table.TryGetValue((t, activeScene + ":" + f.Name), out value) || table.TryGetValue((t, f.Name), out value)) return true;
 			value = default(V);
 			return false;
 		}

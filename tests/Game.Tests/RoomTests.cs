@@ -163,12 +163,11 @@ public class RoomTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	/// <summary>The room team as the RoomTeam scene saved it, then the Room scene (its unit prefab holds a RoomUnit, as the prefab's data would), the tutorial closed.</summary>
+	/// <summary>The room team as the RoomTeam scene saved it, then the Room scene, the tutorial closed.</summary>
 	static void OpenRoom(GameRun run, params int[] team)
 	{
 		SetTeam(team);
 		SceneManager.LoadScene("Room");
-		RoomSceneManager.instance.seriesView.seriesUnit.AddComponent<RoomUnit>();
 		run.Wait(1);
 		Assert.True(run.Tap("ModalCanvas/ModalCommonTutorial/nextButton"));
 		run.Wait(1);

@@ -7,10 +7,9 @@ public class StageTests
 {
 	const string First = "ModalCanvas/ModalStageSelectFirst/", Second = "ModalCanvas/ModalStageSelectSecond/";
 
-	// What the Map's scene data holds and the engine does not make yet: a Canvas on ModalCanvas, the 7 item flags of the second modal.
+	/// <summary>The map's stage button, as the missing Map scene would call it: stage 1-1.</summary>
 	static void OpenStage(GameRun run)
 	{
-		if (GameObject.Find("ModalCanvas").GetComponent<Canvas>() == null) GameObject.Find("ModalCanvas").AddComponent<Canvas>();
 		GameHost.Call("ModalStageSelectFirst.Open", new[] { "0", "0" });
 		run.Wait(0.5f);
 	}
@@ -19,7 +18,6 @@ public class StageTests
 	{
 		Assert.True(run.Tap(First + "image_decision_btn"));
 		var second = Object.FindObjectOfType<ModalStageSelectSecond>();
-		if (second.item_on.Count == 0) second.item_on.AddRange(new bool[7]);
 		run.Wait(0.5f);
 		return second;
 	}
