@@ -23,8 +23,7 @@ public class MiniGameTests
 		for (int i = 0; i < n; i++) GameHost.Tap(Fsm + "tap_event_handler_");
 	}
 
-	// the only exceptions: TapNumber reads its atlas sprite's rect, and the engine's atlases answer no sprite by name
-	static void NoOtherExceptions() => Assert.All(Engine.Exceptions, e => Assert.Contains("TapNumber.SetNumber", e.StackTrace));
+	static void NoExceptions() => Assert.Empty(Engine.Exceptions);
 
 	/// <summary>A player who has seen the tutorial opens the daily mini game.</summary>
 	static GameRun Play(string serverData = null)
@@ -69,7 +68,7 @@ public class MiniGameTests
 		run.Wait(1);
 		Assert.True(run.Tap("ModalCanvas/ModalDailyMiniGameResult/button_ok"));
 		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "Map", 10));
-		NoOtherExceptions();
+		NoExceptions();
 	}
 
 	[Fact]
@@ -93,7 +92,7 @@ public class MiniGameTests
 		Assert.True(run.Until(() => run.Screen().Contains("\"5ストアコイン\""), 40));
 		Assert.Contains("\"145<size=30>HIT</size>\"", run.Screen());
 		Assert.Contains("text_gradeup_count_ \"3\"", run.Screen());
-		NoOtherExceptions();
+		NoExceptions();
 	}
 
 	[Fact]
@@ -134,7 +133,7 @@ public class MiniGameTests
 			run.Wait(1);
 			run.Tap("ModalCanvas/ModalMessage/okButton");
 			Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "Map", 10));
-			NoOtherExceptions();
+			NoExceptions();
 		}
 	}
 
