@@ -238,6 +238,7 @@ public sealed class GameHost : IDisposable
 
 	static Type GameType(string name) => Game.GetType(name);
 	static Type[] Types(string names) => names.Split('&').Select(GameType).ToArray();
+	static Type AnyType(string name) => GameType(name) ?? typeof(Engine).Assembly.GetType(name);
 
 	/// <summary>Starts the server stand-in (unless GAME_SERVER_URL is set), fills the engine's tables and loads the scene.</summary>
 	public void Start(string scene)
@@ -256,20 +257,14 @@ public sealed class GameHost : IDisposable
 			if (roots.All(t => t.All(x => x != null))) Engine.Scenes[entry.Key] = roots;
 		}
 		Engine.PersistentRoots = Persistent.Select(Types).Where(t => t.All(x => x != null)).ToArray();
-		Load(ArrayTable, Engine.ArrayLengths);
-		Load(NameTable, Engine.ObjectNames);
-		Load(WiringTable, Engine.Wiring);
-		Engine.Sizes.Clear();
-		foreach (var entry in SizeTable)
-			if (GameType(entry.Key.Item1) is System.Type t) Engine.Sizes[(t, entry.Key.Item2)] = new Vector2(entry.Value.Item1, entry.Value.Item2);
-		Engine.Children.Clear();
-		foreach (var entry in ChildTable)
-			if (GameType(entry.Key.Item1) is System.Type t) Engine.Children[(t, entry.Key.Item2)] = entry.Value == "" ? null : GameType(entry.Value) ?? typeof(Engine).Assembly.GetType(entry.Value);
-		Engine.FieldTypes.Clear();
-		foreach (var entry in TypeTable)
-			if (GameType(entry.Key.Item1) is System.Type t && GameType(entry.Value) is System.Type sub) Engine.FieldTypes[(t, entry.Key.Item2)] = sub;
-		Load(LiveTable, Engine.LiveFields);
-		Engine.SceneObjects = SceneObjects.Select(o => o.Split('&')).Select(o => (o[0], o.Skip(1).Select(n => GameType(n) ?? typeof(Engine).Assembly.GetType(n)).ToArray())).ToArray();
+		Load(ArrayTable, Engine.ArrayLengths, n => n);
+		Load(NameTable, Engine.ObjectNames, n => n);
+		Load(WiringTable, Engine.Wiring, m => m);
+		Load(LiveTable, Engine.LiveFields, live => live);
+		Load(SizeTable, Engine.Sizes, size => new Vector2(size.Item1, size.Item2));
+		Load(ChildTable, Engine.Children, name => name == "" ? null : AnyType(name));
+		Load(TypeTable, Engine.FieldTypes, GameType);
+		Engine.SceneObjects = SceneObjects.Select(o => o.Split('&')).Select(o => (o[0], o.Skip(1).Select(AnyType).ToArray())).ToArray();
 		Engine.ResourceFolders.Clear();
 		foreach (var top in new[] { "001_Script", "002_Assets" })
 			Engine.ResourceFolders.AddRange(Directory.GetDirectories(Path.Combine(ProjectRoot, top), "Resources", SearchOption.AllDirectories));
@@ -279,11 +274,12 @@ public sealed class GameHost : IDisposable
 
 	public void Wait(float seconds) => Engine.Run(seconds);
 
-	static void Load<V>(Dictionary<(string, string), V> from, Dictionary<(System.Type, string), V> to)
+	/// <summary>A table by class name, as the engine's table by class (an entry whose class is not in the build is left out).</summary>
+	static void Load<V, W>(Dictionary<(string, string), V> from, Dictionary<(System.Type, string), W> to, Func<V, W> convert)
 	{
 		to.Clear();
 		foreach (var entry in from)
-			if (GameType(entry.Key.Item1) is System.Type t) to[(t, entry.Key.Item2)] = entry.Value;
+			if (GameType(entry.Key.Item1) is System.Type t) to[(t, entry.Key.Item2)] = convert(entry.Value);
 	}
 
 	/// <summary>The active object at a path such as "TitleSceneManager/startButton".</summary>

@@ -42,7 +42,7 @@ public static class PurchasePlugin
 		GameObject receiver = GameObject.Find(productId);
 		if (receiver == null || !Pending.Remove(productId, out payload)) return false;
 		string info = JsonSerializer.Serialize(new Dictionary<string, object> {
-			["orderId"] = "GPA." + Guid.NewGuid().ToString("N"), ["packageName"] = Application.identifier, ["productId"] = productId,
+			["orderId"] = "GPA." + Guid.NewGuid().ToString("N"), ["packageName"] = "jp.game", ["productId"] = productId,
 			["purchaseTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), ["purchaseState"] = 0,
 			["developerPayload"] = payload, ["purchaseToken"] = Guid.NewGuid().ToString("N"),
 		});

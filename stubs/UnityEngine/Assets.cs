@@ -42,9 +42,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public Texture2D() { }
-		public Texture2D(int width, int height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
-		public bool LoadImage(byte[] data) => data != null && data.Length > 0;
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 		public byte[] EncodeToPNG() => Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
@@ -56,17 +54,8 @@ namespace UnityEngine
 		public Rect rect => new Rect(0, 0, 2, 2);
 		public Vector2 pivot => new Vector2(1, 1);
 		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(2, 2, 0));
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name ?? "" };
 	}
-	public class Material : Object
-	{
-		public Material() { }
-		public Material(Material source) { }
-		public Color color { get; set; } = Color.white;
-	}
-	public class Font : Object { }
-	public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
-	public class RuntimeAnimatorController : Object { }
+	public class Material : Object { }
 	public class AnimationClip : Object { public float length => 1f; }
 	public class AudioClip : Object { public float length => 1f; }
 
@@ -74,10 +63,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; }
 		public float time { get; set; }
 		double endsAt = double.MinValue;
 		/// <summary>A clip plays for its length (a loop until stopped).</summary>
@@ -89,7 +75,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
 		public void Stop() => endsAt = double.MinValue;
 		public void Pause() => Stop();
-		public void UnPause() => Play();
 	}
 
 	/// <summary>Animation state is kept: a state's normalizedTime grows by 1 a second of game time.</summary>
@@ -98,9 +83,6 @@ namespace UnityEngine
 		internal string state;
 		public float normalizedTime { get; internal set; }
 		public float length => 1f;
-		public bool IsName(string name) => state == name || (state != null && state.EndsWith("." + name));
-		public int shortNameHash => Animator.StringToHash(state ?? "");
-		public int fullPathHash => shortNameHash;
 	}
 
 	public class Animator : Behaviour
@@ -109,74 +91,41 @@ namespace UnityEngine
 		float startedAt;
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public bool applyRootMotion { get; set; }
 		public void Play(string stateName) => Play(stateName, -1, 0f);
 		public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
 		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; startedAt = Time.time - normalizedTime; }
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(stateNameHash.ToString(), layer, normalizedTime);
-		public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
 		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, fixedTime);
 		public void SetTrigger(string name) { parameters[name] = true; Play(name); }
-		public void ResetTrigger(string name) => parameters.Remove(name);
-		public void SetBool(string name, bool value) => parameters[name] = value;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out var v) ? (int)v : 0;
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) ? (float)v : 0f;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state, normalizedTime = (Time.time - startedAt) * speed };
-		public bool IsInTransition(int layerIndex) => false;
-		public void Rebind() { }
 		public void Update(float deltaTime) { }
-		public static int StringToHash(string name) => name.GetHashCode();
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public class AnimationState { public float normalizedTime { get; set; } public float speed { get; set; } = 1f; public float time { get; set; } public string name { get; set; } }
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		string playing;
 		float startedAt = float.MinValue;
 		public AnimationClip clip { get; set; }
-		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public bool isPlaying => playing != null && Time.time - startedAt < 1f;
 		public bool Play() => Play(clip?.name ?? "");
 		public bool Play(string animation) { playing = animation; startedAt = Time.time; return true; }
 		public bool IsPlaying(string name) => playing == name && isPlaying;
 		public void Stop() { playing = null; }
 		public void Stop(string name) { if (playing == name) playing = null; }
-		public void Rewind() { startedAt = Time.time; }
-		public void Sample() { }
 		public AnimationClip GetClip(string name) => new AnimationClip { name = name };
-		public AnimationState this[string name] => new AnimationState { name = name };
-		public IEnumerator GetEnumerator() => new AnimationState[0].GetEnumerator();
 	}
 
 	public class Camera : Behaviour
 	{
-		public static Camera main => Object.FindObjectOfType<Camera>();
-		public float orthographicSize { get; set; } = 5f;
-		public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-		public Vector3 WorldToScreenPoint(Vector3 p) => p;
 	}
 
-	public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
+	public class Collider2D : Behaviour { }
 	public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } public Vector2 offset { get; set; } }
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity { get; set; }
-		public float gravityScale { get; set; } = 1f;
-		public bool isKinematic { get; set; }
-		public void AddForce(Vector2 force) => velocity += force;
-	}
-	public class SpriteRenderer : Behaviour
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-		public int sortingOrder { get; set; }
-		public bool flipX { get; set; }
 	}
 
 	public static class Resources
@@ -211,15 +160,9 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object => new[] { Load<T>(path) };
 		public static Object[] LoadAll(string path) => new[] { Load(path) };
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
-		public Object[] allAssets { get; internal set; }
-	}
 
 	/// <summary>A bundle file that exists answers blank placeholders for its assets, as Resources does.</summary>
 	public class AssetBundle : Object
@@ -228,10 +171,7 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path), data = File.ReadAllBytes(path) } : null;
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
 		public static AssetBundle LoadFromMemory(byte[] binary) => binary == null ? null : new AssetBundle { data = binary };
-		public Object mainAsset => null;
 		public bool Contains(string name) => true;
-		public string[] GetAllAssetNames() => new string[0];
-		public string[] GetAllScenePaths() => new string[0];
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(GameObject));
 		public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
 		public Object LoadAsset(string name, Type type)
@@ -239,8 +179,6 @@ namespace UnityEngine
 			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name, bundles = Encoding.UTF8.GetString(data).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray() };
 			return Assets.Blank(type, Path.GetFileNameWithoutExtension(name));
 		}
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest { asset = LoadAsset<T>(name) };
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest { asset = LoadAsset(name, type) };
 		/// <summary>A placeholder bundle file may list the names of the assets it holds (the sprites of an atlas), one a line after its first line.</summary>
 		string[] Names() => Encoding.UTF8.GetString(data).Split('\n').Skip(1).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
 		public T[] LoadAllAssets<T>() where T : Object => Names().Select(n => LoadAsset<T>(n)).ToArray();
@@ -254,7 +192,6 @@ namespace UnityEngine
 	{
 		internal string[] bundles = new string[0];
 		public string[] GetAllAssetBundles() => bundles;
-		public string[] GetAllDependencies(string assetBundleName) => new string[0];
 		public Hash128 GetAssetBundleHash(string assetBundleName)
 		{
 			uint h = 2166136261;
@@ -273,7 +210,6 @@ namespace UnityEngine
 	{
 		public static bool CleanCache() => true;
 		public static bool ready => true;
-		public static bool IsVersionCached(string url, int version) => false;
 	}
 
 	/// <summary>A form posted as application/x-www-form-urlencoded.</summary>
@@ -283,7 +219,6 @@ namespace UnityEngine
 		public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
 		public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) => AddField(fieldName, Convert.ToBase64String(contents));
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
 	}
 
@@ -295,11 +230,8 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public bool isDone => true;
 		public float progress => 1f;
-		public float uploadProgress => 1f;
-		public int bytesDownloaded => bytes.Length;
 		public override bool keepWaiting => false;
 		public AssetBundle assetBundle => error == null ? AssetBundle.LoadFromMemory(bytes) : null;
 		public Texture2D texture => new Texture2D();
@@ -317,16 +249,10 @@ namespace UnityEngine
 				if (headers != null) foreach (var h in headers) if (!h.Key.StartsWith("Content-")) req.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using var res = client.Send(req);
 				bytes = res.Content.ReadAsByteArrayAsync().Result;
-				foreach (var h in res.Headers.Concat(res.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-				responseHeaders["STATUS"] = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase;
 				if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 			}
 			catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
 		}
-		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 		public void Dispose() { }
 	}
 }

@@ -262,7 +262,6 @@ namespace UnityEngine
 				case WaitForEndOfFrame _: return endOfFrame;
 				case null: return !endOfFrame;
 				case WaitForSeconds _: return !endOfFrame && Time.time >= c.waitUntil - 0.0001f;
-				case WaitForSecondsRealtime _: return !endOfFrame && Time.realtimeSinceStartup >= c.waitUntil - 0.0001f;
 				case Coroutine other: return !endOfFrame && other.done;
 				case AsyncOperation op: return !endOfFrame && op.isDone;
 				case WWW www: return !endOfFrame && www.isDone;
@@ -287,7 +286,6 @@ namespace UnityEngine
 				if (y is CustomYieldInstruction custom && !custom.keepWaiting) continue;
 				c.waiting = y;
 				if (y is WaitForSeconds w) c.waitUntil = Time.time + w.seconds;
-				if (y is WaitForSecondsRealtime r) c.waitUntil = Time.realtimeSinceStartup + r.seconds;
 				return;
 			}
 			c.done = true;

@@ -8,19 +8,12 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static double scaled, unscaled;
-		public static float timeScale { get; set; } = 1f;
-		public static float deltaTime => (float)(Engine.FrameTime * timeScale);
-		public static float unscaledDeltaTime => (float)Engine.FrameTime;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float time => (float)scaled;
-		public static float timeSinceLevelLoad => (float)scaled;
-		public static float unscaledTime => (float)unscaled;
-		public static float realtimeSinceStartup => (float)unscaled;
+		static double now;
+		public static float deltaTime => (float)Engine.FrameTime;
+		public static float time => (float)now;
 		public static int frameCount { get; private set; }
-		internal static void Advance(double dt) { scaled += dt * timeScale; unscaled += dt; frameCount++; }
-		internal static void Reset() { scaled = unscaled = 0f; frameCount = 0; timeScale = 1f; }
+		internal static void Advance(double dt) { now += dt; frameCount++; }
+		internal static void Reset() { now = 0; frameCount = 0; }
 	}
 
 	public static class Debug
@@ -34,16 +27,12 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) => Write("Error: ", message);
 		public static void LogException(Exception exception) => Write("Exception: ", exception);
 		public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
-		public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
-		public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
 		public static void Break() { }
 		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		static void Write(string kind, object message) => Console.Error.WriteLine(kind + (message ?? "Null"));
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 43 }
 
 	public static class Application
 	{
@@ -58,20 +47,11 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
-		public static string dataPath => AppContext.BaseDirectory;
-		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static bool isShowingSplashScreen => false;
 		public static bool isPlaying => true;
 		public static string version => "1.0.0";
-		public static string bundleIdentifier => "jp.game";
-		public static string identifier => bundleIdentifier;
 		public static int targetFrameRate { get; set; } = 30;
-		public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
-		public static bool runInBackground { get; set; }
 		/// <summary>Set once the game asks to quit; the host ends its run.</summary>
 		public static bool quitRequested { get; private set; }
 		public static void Quit() { quitRequested = true; Debug.Log("[Application] Quit"); }
@@ -84,7 +64,6 @@ namespace UnityEngine
 	{
 		public static int width => 640;
 		public static int height => 1136;
-		public static float dpi => 326f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -94,24 +73,14 @@ namespace UnityEngine
 		/// <summary>The host's tap: the screen counts as touched in the next frame.</summary>
 		public static void Touch() => touchedFrame = Time.frameCount + 1;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == touchedFrame;
-		public static bool GetMouseButtonUp(int button) => GetMouseButtonDown(button);
-		public static bool GetMouseButton(int button) => GetMouseButtonDown(button);
 		public static bool GetButtonDown(string buttonName) => buttonName == "Fire1" && GetMouseButtonDown(0);
-		public static bool GetKeyDown(KeyCode key) => false;
-		public static Vector3 mousePosition => Vector3.zero;
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => new Touch();
-		public static bool multiTouchEnabled { get; set; }
 	}
-	public enum KeyCode { None = 0, Escape = 27 }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	/// <summary>No finger touches the screen here: the host's taps go to the UI's handlers.</summary>
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
 	}
 
 	/// <summary>Kept in one file, PlayerPrefs.json, under Application.persistentDataPath.</summary>
@@ -169,17 +138,12 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded => true;
-		public int buildIndex => -1;
 	}
-	public enum LoadSceneMode { Single, Additive }
 
 	/// <summary>Scene files are not written: a scene is built from Engine.Scenes.</summary>
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
-		public static AsyncOperation LoadSceneAsync(string sceneName) { Engine.LoadScene(sceneName); return new AsyncOperation(); }
 		public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
 	}
 }
@@ -216,7 +180,6 @@ namespace UnityEngine
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
 		public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(false);
 		public static void ShowLeaderboardUI() => Debug.Log("[Social] ShowLeaderboardUI");
-		public static void ShowAchievementsUI() => Debug.Log("[Social] ShowAchievementsUI");
 		public static ILeaderboard CreateLeaderboard() => new Leaderboard();
 	}
 }

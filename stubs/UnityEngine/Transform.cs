@@ -5,7 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -41,13 +40,7 @@ namespace UnityEngine
 			var d = p - position;
 			return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
 		}
-		public void Translate(Vector3 translation) => localPosition += translation;
-		public void Translate(Vector3 translation, Space relativeTo) => localPosition += translation;
-		public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
-		public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
 		public void Rotate(float x, float y, float z) => localEulerAngles += new Vector3(x, y, z);
-		public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(eulers);
-		public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(x, y, z);
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -69,12 +62,7 @@ namespace UnityEngine
 			parentValue.children.Remove(this);
 			parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void DetachChildren()
-		{
-			foreach (var c in children.ToArray()) c.SetParent(null);
-		}
 		public Transform Find(string n)
 		{
 			Transform t = this;
@@ -88,36 +76,16 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string n) => Find(n);
-		public bool IsChildOf(Transform p)
-		{
-			for (var t = this; t != null; t = t.parentValue) if (t == p) return true;
-			return false;
-		}
 	}
 
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { } }
-		public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { } }
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-		public enum Axis { Horizontal, Vertical }
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			var r = rect;
-			var p = position;
-			var s = lossyScale;
-			corners[0] = p + new Vector3(r.xMin * s.x, r.yMin * s.y);
-			corners[1] = p + new Vector3(r.xMin * s.x, r.yMax * s.y);
-			corners[2] = p + new Vector3(r.xMax * s.x, r.yMax * s.y);
-			corners[3] = p + new Vector3(r.xMax * s.x, r.yMin * s.y);
-		}
 	}
 
 	public static class RectTransformUtility

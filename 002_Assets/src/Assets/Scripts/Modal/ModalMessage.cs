@@ -12,14 +12,18 @@ public class ModalMessage : ModalBase
 	[SerializeField]
 	private Button okButton;
 
-	private Action okAction;
+	protected Action okAction;
 	private Action closeAction;
 
 	/// <param name="okAction">OKを押した時</param>
 	/// <param name="closeAction">閉じ終わった時</param>
 	public static ModalMessage Open(string title, string message, Action okAction = null, Action closeAction = null, GameObject other = null)
 	{
-		ModalMessage modal = ModalBase.Open<ModalMessage>("ModalMessage", other);
+		return Setup(ModalBase.Open<ModalMessage>("ModalMessage", other), title, message, okAction, closeAction);
+	}
+
+	protected static T Setup<T>(T modal, string title, string message, Action okAction, Action closeAction) where T : ModalMessage
+	{
 		modal.titleText.text = title;
 		modal.messageText.text = message;
 		modal.okAction = okAction;
@@ -28,7 +32,7 @@ public class ModalMessage : ModalBase
 		return modal;
 	}
 
-	public void TouchOk()
+	public virtual void TouchOk()
 	{
 		if (closeAnimationNow) {
 			return;

@@ -1,30 +1,16 @@
 using System;
-using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// サーバーメンテナンス中のモーダル。OKでタイトルからやり直す
 /// </summary>
-public class ModalMaintenance : ModalBase
+public class ModalMaintenance : ModalMessage
 {
-	public Text titleText;
-	public Text messageText;
-	[SerializeField]
-	private Button okButton;
-
-	private Action okAction;
-
 	public static ModalMaintenance Open(string title, string message, Action okAction = null)
 	{
-		ModalMaintenance modal = ModalBase.Open<ModalMaintenance>("ModalMaintenance");
-		modal.titleText.text = title;
-		modal.messageText.text = message;
-		modal.okAction = okAction;
-		modal.okButton.onClick.AddListener(modal.TouchOk);
-		return modal;
+		return Setup(ModalBase.Open<ModalMaintenance>("ModalMaintenance"), title, message, okAction, null);
 	}
 
-	public void TouchOk()
+	public override void TouchOk()
 	{
 		if (closeAnimationNow) {
 			return;
