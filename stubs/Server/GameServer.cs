@@ -1,9 +1,11 @@
 // A stand-in for the game's server, not the real one: it listens on 127.0.0.1 and answers each API path
 // with the file data/<path>.json (or data/<path> itself, as bytes, for files such as asset bundles);
-// an unknown path answers 404. No game rule lives here.
+// where a file data/<path>.<name>=<value>.json exists and the request carries the form field or header <name> with that value,
+// it answers with that file instead; an unknown path answers 404. No game rule lives here.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -79,6 +81,12 @@ namespace GameServerStub
 
 			var response = context.Response;
 			string file = Path.GetFullPath(Path.Combine(dataDir, path));
+			var form = System.Web.HttpUtility.ParseQueryString(body);
+			string chosen = Directory.Exists(Path.GetDirectoryName(file)) ? Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileName(file) + ".*=*.json").FirstOrDefault(f => {
+				var pair = Path.GetFileName(f).Substring(Path.GetFileName(file).Length + 1).Split('=', 2);
+				return (form[pair[0]] ?? context.Request.Headers[pair[0]]) == pair[1].Substring(0, pair[1].Length - 5);
+			}) : null;
+			if (chosen != null) file = chosen.Substring(0, chosen.Length - 5);
 			if (file.StartsWith(dataDir + Path.DirectorySeparatorChar) && File.Exists(file + ".json")) {
 				response.ContentType = "application/json; charset=utf-8";
 				Write(response, File.ReadAllBytes(file + ".json"));

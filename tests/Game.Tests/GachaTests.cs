@@ -66,6 +66,13 @@ public class GachaTests
 		run.Tap(Scene + "afterPlayUI/twitterButton");
 		Assert.True(run.Until(() => run.Server.Requests.Contains("sns/check"), 5));
 		Assert.True(File.Exists(Path.Combine(run.DataDir, "ScreenShot.png")));
+
+		// a single rare play spends the 50 store coin the player has: one result
+		run.Tap(Scene + "topButton");
+		Category(run, "Rare");
+		run.Tap(Page + "singleButton");
+		Assert.True(run.Until(() => Text(Scene + "statusWindow/charaName") == "一松", 10));
+		Assert.Equal("exec=1&gacha_id=1&store_coin=50", run.Server.LastBody["gacha/play_rare"]);
 		Assert.Empty(Engine.Exceptions);
 	}
 
