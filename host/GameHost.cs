@@ -100,6 +100,12 @@ public sealed class GameHost : IDisposable
 		[("OdenShopManager", "mOdenItemObject")] = false,
 	};
 
+	/// <summary>(class, field) whose object the scene data keeps inactive until the code shows it.</summary>
+	public static readonly (string, string)[] InactiveTable =
+	{
+		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"),
+	};
+
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
 	public static readonly string[] SceneObjects = { "ModalCanvas&UnityEngine.Canvas", "Panel" };
 
@@ -261,6 +267,7 @@ public sealed class GameHost : IDisposable
 		Load(NameTable, Engine.ObjectNames, n => n);
 		Load(WiringTable, Engine.Wiring, m => m);
 		Load(LiveTable, Engine.LiveFields, live => live);
+		Load(InactiveTable.ToDictionary(e => e, e => true), Engine.StartInactive, hidden => hidden);
 		Load(SizeTable, Engine.Sizes, size => new Vector2(size.Item1, size.Item2));
 		Load(ChildTable, Engine.Children, name => name == "" ? null : AnyType(name));
 		Load(TypeTable, Engine.FieldTypes, GameType);

@@ -20,6 +20,8 @@ namespace UnityEngine
 		/// <summary>(class, field) → true where a field of a project component type is a live object of the scene (its blank object is active),
 		/// false where a GameObject field is a prefab (a blank prefab, not in the scene). Else a project component field is a prefab and a GameObject field a live object.</summary>
 		public static readonly Dictionary<(Type, string), bool> LiveFields = new Dictionary<(Type, string), bool>();
+		/// <summary>(class, field) → true where the scene data keeps the field's object inactive until the code shows it.</summary>
+		public static readonly Dictionary<(Type, string), bool> StartInactive = new Dictionary<(Type, string), bool>();
 		/// <summary>(class, field) → the component type that the field's object holds in the scene or prefab data, where it is a subclass of the field's type.</summary>
 		public static readonly Dictionary<(Type, string), Type> FieldTypes = new Dictionary<(Type, string), Type>();
 		/// <summary>(class, field) → the size of the field's object in the scene data, where the code lays out by it.</summary>
@@ -378,11 +380,12 @@ namespace UnityEngine
 				if (f.GetValue(target) != null) continue;
 				var et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				bool live = Lookup(LiveFields, target, f, out var l) ? l : !Project(et ?? ft);
+				bool hidden = Lookup(StartInactive, target, f, out _);
 				if (ft == typeof(string)) f.SetValue(target, "");
 				else if (et != null && (typeof(Object).IsAssignableFrom(et) || SerializableClass(et)))
 				{
 					Lookup(ArrayLengths, target, f, out int n);
-					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(target, f) + i, chain, live, false)).ToArray();
+					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(target, f) + i, chain, live, false, hidden)).ToArray();
 					if (ft.IsArray)
 					{
 						var arr = Array.CreateInstance(et, n);
@@ -404,7 +407,7 @@ namespace UnityEngine
 				}
 				else if (typeof(Object).IsAssignableFrom(ft) || SerializableClass(ft))
 				{
-					var value = Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true);
+					var value = Blank(owner, Lookup(FieldTypes, target, f, out var sub) ? sub : ft, Name(target, f), chain, live, true, hidden);
 					if (ft == typeof(GameObject) && value is Component held) value = held.gameObject;
 					if (Lookup(Sizes, target, f, out var size) && ((value as Component)?.transform ?? (value as GameObject)?.transform) is RectTransform rt) rt.sizeDelta = size;
 					f.SetValue(target, value);
@@ -426,7 +429,7 @@ namespace UnityEngine
 
 		static bool Project(Type type) => typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
 
-		static object Blank(GameObject owner, Type type, string name, HashSet<Type> chain, bool live, bool shared)
+		static object Blank(GameObject owner, Type type, string name, HashSet<Type> chain, bool live, bool shared, bool hidden)
 		{
 			if (type.IsAbstract || type.IsInterface) return null;
 			// a type is not nested inside itself: the field points at the object above that holds it
@@ -455,7 +458,7 @@ namespace UnityEngine
 				if (go == null)
 				{
 					go = new GameObject(name.Split('/').Last(), owner.inScene) { filled = true, fromField = !live, blankPrefab = true };
-					if (!live) go.activeSelfValue = false;
+					if (!live || hidden) go.activeSelfValue = false;
 					go.transform.SetParent(parent.transform, false);
 				}
 				if (type == typeof(GameObject)) return go;
