@@ -53,6 +53,7 @@ public sealed class GameHost : IDisposable
 		[("ModalStageSelectSecond", "list_image_items_num_bg")] = 7,
 		[("DispatchResultSceneManager", "mUnitParents")] = 3,
 		[("SeriesPanel", "compIcons")] = 6,
+		[("ModalEveryPlay", "OnOffSprites")] = 2,
 	};
 
 	/// <summary>(class, field) → true: a project component field that is a live object of the scene; false: a GameObject field that is a prefab.</summary>
@@ -130,6 +131,7 @@ public sealed class GameHost : IDisposable
 		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "UnityEngine.UI.Image", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story01")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story02")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story03")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story04")] = "UnityEngine.UI.Button",
 		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story05")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story06")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story07")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story08")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story09")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story10")] = "UnityEngine.UI.Button",
 		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story11")] = "UnityEngine.UI.Button",
+		[("ModalEveryPlay", "movieOnOff/switch")] = "",
 		[("GachaSceneManager", "MultiGachaResult/cell5")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell6")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell7")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell8")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell9")] = "GachaUnitCell",
 	};
 
@@ -177,6 +179,7 @@ public sealed class GameHost : IDisposable
 		[("ModalOtherInfo", "pineInfoButton")] = "TouchPineInfo",
 		[("ModalOtherInfo", "reloadDataButton")] = "TouchReloadData",
 		[("ModalEveryPlay", "movieOnOff")] = "TouchOnOff",
+		[("ModalEveryPlay", "communityButton")] = "TouchCommunity",
 		[("ModalPresentBox", "button_page_left_")] = "OnClickLeftPage",
 		[("ModalPresentBox", "button_page_right_")] = "OnClickRightPage",
 		[("ModalPresentBox", "button_receive_all_")] = "OnClickReceiveAtOnce",

@@ -83,12 +83,12 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	/// <summary>Kept in one file, PlayerPrefs.json, under Application.persistentDataPath.</summary>
+	/// <summary>Kept in one file, shared_prefs/PlayerPrefs.json under Application.persistentDataPath: a folder that the game's own cache clear (the files of that path) does not reach, as on a device.</summary>
 	public static class PlayerPrefs
 	{
 		class Store { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
 		static Store store;
-		static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+		static string FilePath => Path.Combine(Application.persistentDataPath, "shared_prefs", "PlayerPrefs.json");
 		static Store Data
 		{
 			get
@@ -108,7 +108,11 @@ namespace UnityEngine
 		public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
 		public static void DeleteKey(string key) { Remove(key); Save(); }
 		public static void DeleteAll() { store = new Store(); Save(); }
-		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
+		public static void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
+		}
 	}
 
 	/// <summary>There is no Java runtime: a class answers null/default, unless a stand-in for it is registered (only a test's own call registers one).</summary>

@@ -25,6 +25,38 @@ public class TitleTests
 		}
 	}
 
+	[Fact]
+	public void AReloadOfAllImagesDownloadsTheMasterDataAgainAndKeepsThePlayer()
+	{
+		string dataDir;
+		using (var run = new GameRun().ThroughTitle()) dataDir = run.DataDir;
+		using (var run = new GameRun(dataDir: dataDir))
+		{
+			Assert.True(run.Until(() => run.Screen().Contains("\"ID : 100001\""), 20));
+			Assert.True(run.Tap("TitleSceneManager/optionObject"));
+			Assert.True(run.Tap("ModalCanvas/ModalTitleOption/reloadCacheButton"));
+			Assert.True(run.Tap("ModalCanvas/ModalSelectYesNo/yesButton"));
+			Assert.False(File.Exists(Path.Combine(dataDir, "prefabs___map_ab")));
+			run.ThroughTitle();
+			Assert.Contains("master/Tips", run.Server.Requests);
+			Assert.Equal("100001", GlobalData.Get().user_id);
+			Assert.Empty(UnityEngine.Engine.Exceptions);
+		}
+		using (var run = new GameRun(dataDir: dataDir))
+		{
+			Assert.True(run.Until(() => run.Screen().Contains("\"ID : 100001\""), 20));
+			Assert.Null(GameHost.Find("ModalCanvas/ModalAgreement"));
+			// the movie switch of the options flips both ways
+			GameHost.Call("ModalEveryPlay.Open", new string[0]);
+			var sprite = GameHost.Find("ModalCanvas/ModalEveryPlay/movieOnOff").GetComponent<UnityEngine.UI.Image>();
+			Assert.Equal("OnOffSprites0", sprite.sprite.name);
+			run.Tap("ModalCanvas/ModalEveryPlay/movieOnOff");
+			Assert.Equal("OnOffSprites1", sprite.sprite.name);
+			run.Tap("ModalCanvas/ModalEveryPlay/movieOnOff");
+			Assert.Equal("OnOffSprites0", sprite.sprite.name);
+		}
+	}
+
 	static GameRun RunWith(string file, string answer)
 	{
 		var data = GameRun.CopyServerData();

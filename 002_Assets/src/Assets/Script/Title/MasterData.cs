@@ -39,9 +39,12 @@ public class MasterData
 		};
 	}
 
-	// 端末に保存したバージョン (未取得は -1)
+	// 端末に保存したバージョン (未取得、または保存したファイルが無ければ -1)
 	private static int GetLocalVersion(string name)
 	{
+		if (!System.IO.File.Exists(Application.persistentDataPath + "/" + name)) {
+			return -1;
+		}
 		return PlayerPrefs.GetInt(VERSION_KEY + name, -1);
 	}
 
