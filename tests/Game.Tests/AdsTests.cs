@@ -68,6 +68,19 @@ public class AdsTests
 	}
 
 	[Fact]
+	public void LeftUntouchedForAMinuteTheButtonIsPickedUpWithoutAnException()
+	{
+		using var run = new GameRun().ThroughTitle();
+		var button = OpenMap(run);
+		AdfurikunMovieRewardUtility.SetPrepared(Id);
+		Assert.True(run.Until(() => button.activeSelf, 40));
+		run.Wait(60);
+		Assert.False(button.activeSelf);
+		Assert.False(button.GetComponent<Button>().interactable);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AnsweringNoHidesTheButtonAndPlaysNoMovie()
 	{
 		using var run = new GameRun().ThroughTitle();

@@ -22,6 +22,7 @@ public class MyTween : MonoBehaviour
 	private float elapsed;
 	private Loop loop;
 	private bool started;
+	private bool reached;	// 時間に達した (終わるのは次のフレーム)
 	private List<Func<Action<float>>> setups = new List<Func<Action<float>>>();
 	private List<Action<float>> updates = new List<Action<float>>();
 
@@ -36,6 +37,7 @@ public class MyTween : MonoBehaviour
 		tween.loop = loop;
 		tween.elapsed = 0f;
 		tween.started = false;
+		tween.reached = false;
 		tween.setups.Clear();
 		tween.updates.Clear();
 		tween.OnFinish = null;
@@ -110,6 +112,13 @@ public class MyTween : MonoBehaviour
 
 	void Update()
 	{
+		if (reached) {
+			enabled = false;
+			if (OnFinish != null) {
+				OnFinish();
+			}
+			return;
+		}
 		elapsed += Time.deltaTime;
 		if (elapsed < delay) {
 			return;
@@ -134,12 +143,7 @@ public class MyTween : MonoBehaviour
 			update(t);
 		}
 
-		if (finish) {
-			enabled = false;
-			if (OnFinish != null) {
-				OnFinish();
-			}
-		}
+		reached = finish;
 	}
 
 	public static float EaseLiner(float t)
