@@ -22,6 +22,7 @@ public sealed class GameHost : IDisposable
 		["Library"] = new[] { "LibrarySceneManager&LibraryUnlockStateIcon&SiriesStory&LibraryConditionWindow" },
 		["Room"] = new[] { "RoomSceneManager" },
 		["LoginBonus"] = new[] { "LoginBonusScene" },
+		["SpecialLoginBonus"] = new[] { "SpecialLoginBonusScene" },
 		["Debug"] = new[] { "DebugScene" },
 		["Debug_MiniGame"] = new[] { "Debug_MiniGame" },
 		["Shop"] = new[] { "OdenShopManager" },
@@ -103,7 +104,7 @@ public sealed class GameHost : IDisposable
 	/// <summary>(class, field) whose object the scene data keeps inactive until the code shows it.</summary>
 	public static readonly (string, string)[] InactiveTable =
 	{
-		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"),
+		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("SpecialLoginBonusCell", "stamp"),
 	};
 
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
@@ -191,6 +192,7 @@ public sealed class GameHost : IDisposable
 		[("LoseTips", "button")] = "TouchWindow",
 		[("LoseTips", "gachaButton")] = "TouchGachaBtn",
 		[("LoginBonusScene", "listView")] = "TouchView",
+		[("SpecialLoginBonusScene", "listView")] = "TouchView",
 		[("ModalBonusGet", "tapClose")] = "TapClose",
 		[("ModalDispatchStart", "addButton")] = "AddIndication",
 		[("ModalDispatchStart", "startButton")] = "TouchDispatchStart",

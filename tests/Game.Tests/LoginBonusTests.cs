@@ -12,6 +12,18 @@ public class LoginBonusTests
 
 	static object Field(object o, string name) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
+	/// <summary>A tap on the view shows the bonus (its label, its item category) in ModalBonusGet, whose close reaches the map.</summary>
+	static void TapShowsTheBonusThenTheMap(GameRun run, string view, string label, int category)
+	{
+		Assert.True(run.Tap(view));
+		Assert.NotNull(run.WaitFor("ModalCanvas/ModalBonusGet", 2));
+		Assert.Contains("ModalBonusGet/bonusLabel \"" + label + "\"", run.Screen());
+		Assert.Equal(category, Field(GameHost.Find("ModalCanvas/ModalBonusGet").GetComponent<ModalBonusGet>(), "category"));
+		Assert.True(run.Tap("ModalCanvas/ModalBonusGet/tapClose"));
+		Assert.True(run.Until(() => Scene() == "Map", 5));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void TheTitleSendsThePlayerToTheLoginBonusWhichStampsTodayAndShowsTodaysBonus()
 	{
@@ -31,14 +43,8 @@ public class LoginBonusTests
 		Assert.True(cells[3].stamp.activeSelf);
 		Assert.False(cells[4].stamp.activeSelf);
 
-		Assert.True(run.Tap("LoginBonusScene/listView"));
-		Assert.NotNull(run.WaitFor("ModalCanvas/ModalBonusGet", 2));
 		// day 4 of lap 1: 5 free store coins (the item's sprite is a blank atlas's, so the item is read from the modal)
-		Assert.Contains("ModalBonusGet/bonusLabel \"×5\"", run.Screen());
-		Assert.Equal(3002, Field(GameHost.Find("ModalCanvas/ModalBonusGet").GetComponent<ModalBonusGet>(), "category"));
-		Assert.True(run.Tap("ModalCanvas/ModalBonusGet/tapClose"));
-		Assert.True(run.Until(() => Scene() == "Map", 5));
-		Assert.Empty(Engine.Exceptions);
+		TapShowsTheBonusThenTheMap(run, "LoginBonusScene/listView", "×5", 3002);
 	}
 
 	[Fact]
@@ -56,7 +62,7 @@ public class LoginBonusTests
 		run.Tap("LoginBonusScene/listView");
 		Assert.NotNull(run.WaitFor("ModalCanvas/ModalBonusGet", 2));
 		Assert.Contains("ModalBonusGet/bonusLabel \"×500\"", run.Screen());
-		// with a special login bonus the modal goes on to its scene (no class of this code serves it: an empty scene)
+		// with a special login bonus the modal goes on to its scene
 		g.SpecialLoginBonusFlag = true;
 		run.Tap("ModalCanvas/ModalBonusGet/tapClose");
 		Assert.True(run.Until(() => Scene() == "SpecialLoginBonus", 5));
@@ -68,6 +74,29 @@ public class LoginBonusTests
 		Assert.Equal((3, 0), (g.login_bonus_lap, g.login_bonus_date_id));
 		Assert.Equal("3", PlayerPrefs.GetString("login_bonus_lap"));
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AfterTheDailyBonusTheSpecialLoginBonusStampsItsStepsShowsTodaysRewardAndGoesOnToTheMap()
+	{
+		var data = GameRun.CopyServerData();
+		File.WriteAllText(Path.Combine(data, "login", "bonus_to_box.json"), "{\"loginbonus\":{\"lap\":1,\"day\":4},\"sp_loginbonus\":[{\"logbo_id\":1,\"max_step\":4,\"step\":2}],\"next_logbo\":\"2018-06-02 04:00:00\"}");
+		using var run = new GameRun(serverData: data).ThroughTitle();
+		run.Wait(0.5f);
+		Assert.True(run.Tap("LoginBonusScene/listView"));
+		Assert.NotNull(run.WaitFor("ModalCanvas/ModalBonusGet", 2));
+		Assert.True(run.Tap("ModalCanvas/ModalBonusGet/tapClose"));
+		Assert.True(run.Until(() => Scene() == "SpecialLoginBonus", 5));
+		run.Wait(0.5f);
+		var cells = GameHost.Find("SpecialLoginBonusScene/listView").GetComponentsInChildren<SpecialLoginBonusCell>(true);
+		// the rewards of SpLoginBonusData, logbo 1, days 1-4
+		Assert.Equal(new[] { "✕1000", "✕10", "✕1", "✕5" }, cells.Select(c => c.numText.text));
+		Assert.Equal(new[] { true, false, false, false }, cells.Select(c => c.stamp.activeSelf));
+		run.Wait(3);
+		Assert.Equal(new[] { true, true, false, false }, cells.Select(c => c.stamp.activeSelf));
+
+		// day 2: 10 free store coins
+		TapShowsTheBonusThenTheMap(run, "SpecialLoginBonusScene/listView", "×10", 3002);
 	}
 
 	[Fact]
