@@ -24,7 +24,7 @@ public sealed class GameHost : IDisposable
 		["LoginBonus"] = new[] { "LoginBonusScene" },
 		["SpecialLoginBonus"] = new[] { "SpecialLoginBonusScene" },
 		["Debug"] = new[] { "DebugScene" },
-		["Debug_MiniGame"] = new[] { "Debug_MiniGame" },
+		["Debug_MiniGame"] = new[] { "Debug_MiniGame", "Debug_MiniGameToggleMask" },
 		["Shop"] = new[] { "OdenShopManager" },
 	};
 
@@ -89,6 +89,7 @@ public sealed class GameHost : IDisposable
 		[("ModalPresentBox", "present_list_view_")] = true,
 		[("ModalPresentBox", "history_list_view_")] = true,
 		[("ModalPresentBox", "prefab_now_connectiong_")] = false,
+		[("ModalPresentBox", "prefab_page_cell_")] = false,
 		[("Rides.ScrollView", "trans_cache_root_")] = false,
 		[("DispatchResultSceneManager", "mHome")] = true,
 		[("DispatchResultSceneManager", "mSun")] = true,
@@ -105,7 +106,8 @@ public sealed class GameHost : IDisposable
 	/// <summary>(class, field) whose object the scene data keeps inactive until the code shows it.</summary>
 	public static readonly (string, string)[] InactiveTable =
 	{
-		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("SpecialLoginBonusCell", "stamp"),
+		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("ModalStageSelectSecond", "itemChecks"), ("DispatchResultSceneManager", "mEndEffect"),
+		("GachaSceneManager", "gachaEndButton"), ("GachaSceneManager", "replayButton"), ("GachaSceneManager", "afterMultiPlayUI"), ("GachaStatus", "newIcon"), ("SpecialLoginBonusCell", "stamp"),
 	};
 
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
@@ -167,6 +169,11 @@ public sealed class GameHost : IDisposable
 		[("ModalPictureStoryTutorial", "button_ok")] = "OnClickOk",
 		[("ModalPictureStoryTutorial", "button_arrow_right")] = "OnClickArrowRight",
 		[("Debug_MiniGame", "button_play_start")] = "OnClick_PlayStart",
+		[("Debug_MiniGame", "text_series_name_")] = "OnClick_SelectSeries",
+		[("Debug_MiniGame", "object_series_select_")] = "OnClick_CloseCell",
+		[("Debug_MiniGameSeriesCell", "text_series_name_")] = "OnClick",
+		[("Debug_MiniGameToggleMask", "toggle_normal_")] = "OnToggleChange",
+		[("ModalDailyMiniGameResult", "image_bonus_list_")] = "OnClickDetails",
 		[("DebugScene", "BackButton")] = "Back", [("DebugScene", "AllDataResetButton")] = "AllDataReset", [("DebugScene", "StageClearButton")] = "ChangeStageClearStatus", [("DebugScene", "NativeTestButton")] = "TouchNativeTest", [("DebugScene", "CoinGetButton")] = "TouchCoinGet", [("DebugScene", "StoreCoinGetButton")] = "TouchStoreCointGet", [("DebugScene", "OdenGetButton")] = "TouchOdenGet", [("DebugScene", "BundleCacheClearButton")] = "TouchBundleCacheClear",
 		[("DebugScene", "MovieButton")] = "TouchMovie", [("DebugScene", "AllCharaGetButton")] = "TouchAllCharaGet", [("DebugScene", "VoiceReleaseButton")] = "TouchVoiceRelease", [("DebugScene", "PresentLimitGetButton")] = "TouchPresentLimitGet", [("DebugScene", "ItemMaxButton")] = "TouchItemMax", [("DebugScene", "EventPointGetButton")] = "TouchEventPointGet", [("DebugScene", "EnemyPlusButton")] = "EnemyPlus", [("DebugScene", "CharaGetButton")] = "TouchCharaGet",
 		[("DebugScene", "MiniGameResetButton")] = "TouchMiniGameReset", [("DebugScene", "LocalPushButton")] = "TouchLocalPush", [("DebugScene", "StaminaLimitResetButton")] = "TouchStaminaLimitReset", [("DebugScene", "PocketMoneyResetButton")] = "TouchPocketMoneyReset", [("DebugScene", "RoomSlotResetButton")] = "TouchRoomSlotReset", [("DebugScene", "PocketMoneyLvResetButton")] = "TouchPocketMoneyLvReset", [("DebugScene", "PocketMoneyLvSelectButton")] = "TouchPocketMoneyLvSelect", [("DebugScene", "InfiniteSCPMinuteButton")] = "TouchInfiniteSCPTimeReset(0)",
@@ -187,9 +194,13 @@ public sealed class GameHost : IDisposable
 		[("ModalPresentBox", "image_history_btn")] = "OnClickShowHistory",
 		[("ModalPresentBox", "button_present_box")] = "OnClickShowPresentBox",
 		[("PresentCell", "object_receive_button_")] = "OnClickButton",
+		[("PresentPageCell", "text_number_")] = "OnClickButton",
 		[("ModalStageSelectFirst", "image_decision_btn")] = "TouchNext",
 		[("ModalStageSelectFirst", "image_favorite_unit_btn")] = "TouchUnitList",
 		[("ModalStageSelectSecond", "startButton")] = "TouchGameStart",
+		[("ModalStageSelectSecond", "items0")] = "TouchItemButton(0)", [("ModalStageSelectSecond", "items1")] = "TouchItemButton(1)", [("ModalStageSelectSecond", "items2")] = "TouchItemButton(2)", [("ModalStageSelectSecond", "items3")] = "TouchItemButton(3)", [("ModalStageSelectSecond", "items4")] = "TouchItemButton(4)", [("ModalStageSelectSecond", "items5")] = "TouchItemButton(5)", [("ModalStageSelectSecond", "items6")] = "TouchItemButton(6)",
+		[("EventImage", "evnetImage")] = "TouchEventButton",
+		[("SortieTeam", "EditTeamButton")] = "TouchTeamEdit",
 		[("SortieTeam", "buttonLeft")] = "TouchPrevDeck",
 		[("SortieTeam", "buttonRight")] = "TouchNextDeck",
 		[("LoseTips", "button")] = "TouchWindow",
@@ -198,6 +209,8 @@ public sealed class GameHost : IDisposable
 		[("SpecialLoginBonusScene", "listView")] = "TouchView",
 		[("ModalBonusGet", "tapClose")] = "TapClose",
 		[("ModalDispatchStart", "addButton")] = "AddIndication",
+		[("ModalDispatchStart", "subButton")] = "SubIndication",
+		[("ModalDispatchStart", "mSlider")] = "ChangeSlider, OnPointerUpSlider",
 		[("ModalDispatchStart", "startButton")] = "TouchDispatchStart",
 		[("ModalDispatchContinue", "compButton")] = "TouchDispatchComp",
 		[("ModalDispatchContinue", "giveupButton")] = "TouchDispatchGiveup",
@@ -221,6 +234,9 @@ public sealed class GameHost : IDisposable
 		[("OdenItemInfoView", "button")] = "TouchItem",
 		[("Dekopin", "mButton")] = "TouchDekopin",
 		[("ModalCharaDetail", "mBuyButton")] = "TouchBuy",
+		[("ModalCharaDetail", "backListButton")] = "TouchBackList",
+		[("OdenShopManager", "mNormalItemTab")] = "TouchChangeTab(0)",
+		[("OdenShopManager", "mLimitedItemTab")] = "TouchChangeTab(1)",
 		[("OdenShopManager", "mPagePrevButton")] = "TouchPrevPage",
 		[("OdenShopManager", "mPageNextButton")] = "TouchNextPage",
 		[("ModalIncentiveCampaign", "shopBtn")] = "TouchShopBtn",
@@ -234,6 +250,7 @@ public sealed class GameHost : IDisposable
 		[("FadeManager", "zoomImage")] = "ImageZoom",
 		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
 		[("GachaUIList", "uiParent")] = "scroll/Content",
+		[("Debug_MiniGame", "trans_contents_root_")] = "object_series_select_/trans_contents_root_",
 	};
 
 	public static readonly Assembly Game = Assembly.Load("Game");
@@ -294,9 +311,13 @@ public sealed class GameHost : IDisposable
 			if (GameType(entry.Key.Item1) is System.Type t) to[(t, entry.Key.Item2)] = convert(entry.Value);
 	}
 
-	/// <summary>The active object at a path such as "TitleSceneManager/startButton".</summary>
-	public static GameObject Find(string path) =>
-		Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g) == path);
+	/// <summary>The active object at a path such as "TitleSceneManager/startButton" ("PATH#n": the n-th of several at that path, as show prints it).</summary>
+	public static GameObject Find(string path)
+	{
+		int hash = path.LastIndexOf('#'), n = 1;
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+		return Engine.AllObjects().Where(g => g.activeInHierarchy && PathOf(g) == path).Skip(Math.Max(n, 1) - 1).FirstOrDefault();
+	}
 
 	public static string PathOf(GameObject g) => g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name;
 
@@ -313,11 +334,19 @@ public sealed class GameHost : IDisposable
 		return true;
 	}
 
+	/// <summary>Sets an input field's text, or a slider's value as a drag that ends there.</summary>
 	public static bool Type(string path, string text)
 	{
-		var field = Find(path)?.GetComponents<InputField>().FirstOrDefault();
-		if (field == null) return false;
-		field.text = text;
+		var go = Find(path);
+		var field = go?.GetComponents<InputField>().FirstOrDefault();
+		var slider = go?.GetComponents<Slider>().FirstOrDefault();
+		if (field != null) field.text = text;
+		else if (slider == null) return false;
+		else
+		{
+			slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+			foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData(null));
+		}
 		return true;
 	}
 
@@ -347,9 +376,12 @@ public sealed class GameHost : IDisposable
 	public void Show(TextWriter output)
 	{
 		output.WriteLine("--- scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " at " + Time.time.ToString("0.00") + " s");
+		var seen = new Dictionary<string, int>();
 		foreach (var g in Engine.AllObjects().Where(g => g.activeInHierarchy))
 		{
 			var line = PathOf(g);
+			seen[line] = seen.TryGetValue(line, out var n) ? n + 1 : 1;
+			if (seen[line] > 1) line += "#" + seen[line];
 			var text = g.GetComponents<Text>().FirstOrDefault();
 			if (text != null && !string.IsNullOrEmpty(text.text)) line += " \"" + text.text.Replace("\n", "\\n") + "\"";
 			var image = g.GetComponents<Image>().FirstOrDefault();
@@ -373,7 +405,7 @@ public sealed class GameHost : IDisposable
 			{
 				case "wait": Wait(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "tap": if (!Tap(parts[1])) output.WriteLine("no active object " + parts[1]); Engine.Step(); break;
-				case "type": if (!Type(parts[1], string.Join(" ", parts.Skip(2)))) output.WriteLine("no input field " + parts[1]); Engine.Step(); break;
+				case "type": if (!Type(parts[1], string.Join(" ", parts.Skip(2)))) output.WriteLine("no input field or slider " + parts[1]); Engine.Step(); break;
 				case "call": Call(parts[1], parts.Skip(2).ToArray()); Engine.Step(); break;
 				case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(parts[1]); Engine.Step(); break;
 				case "show": Show(output); break;

@@ -32,7 +32,8 @@ namespace UnityEngine
 		public static (string name, Type[] types)[] SceneObjects = new (string, Type[])[0];
 		/// <summary>(class, field) → the name the scene data gives the field's object ((class, "") names a scene's root object); else the field's (class's) name.</summary>
 		public static readonly Dictionary<(Type, string), string> ObjectNames = new Dictionary<(Type, string), string>();
-		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to ("Method(arg)" passes one argument).</summary>
+		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to ("Method(arg)" passes one argument);
+		/// a method that takes the value of a slider or toggle listens to its change, a slider's method without it to its release ("A, B": both).</summary>
 		public static readonly Dictionary<(Type, string), string> Wiring = new Dictionary<(Type, string), string>();
 		/// <summary>Folders searched by Resources.Load, as Unity's Resources folders.</summary>
 		public static readonly List<string> ResourceFolders = new List<string>();
@@ -496,11 +497,28 @@ namespace UnityEngine
 					if (v == c && !w.Key.Item2.Contains('.')) v = null;
 					if (v == null && t.GetField(w.Key.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
 						v = c.transform.Find(w.Key.Item2)?.gameObject ?? Child(c.gameObject, w.Key.Item2);
-					var button = v as UI.Button ?? (v as GameObject)?.GetComponent<UI.Button>() ?? (v as Component)?.GetComponent<UI.Button>();
-					var call = w.Value.TrimEnd(')').Split('(');
-					var m = FindMethod(c.GetType(), call[0], call.Length - 1);
-					var args = call.Length == 1 ? null : new[] { Convert.ChangeType(call[1], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
-					if (button != null && m != null) button.onClick.AddListener(() => { try { m.Invoke(c, args); } catch (TargetInvocationException e) { Report(e.InnerException); } });
+					var go = v as GameObject ?? (v as Component)?.gameObject;
+					foreach (var method in w.Value.Split(", "))
+					{
+						var call = method.TrimEnd(')').Split('(');
+						var m = FindMethod(c.GetType(), call[0], call.Length - 1) ?? FindMethod(c.GetType(), call[0], 1);
+						if (go == null || m == null) continue;
+						var args = call.Length == 1 ? null : new[] { Convert.ChangeType(call[1], m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+						void Run(object[] a) { try { m.Invoke(c, a); } catch (TargetInvocationException e) { Report(e.InnerException); } }
+						var slider = go.GetComponents<UI.Slider>().FirstOrDefault();
+						if (args == null && m.GetParameters().Length == 1)
+						{
+							if (slider != null) slider.onValueChanged.AddListener(x => Run(new object[] { x }));
+							else go.GetComponents<UI.Toggle>().FirstOrDefault()?.onValueChanged.AddListener(x => Run(new object[] { x }));
+						}
+						else if (slider != null)
+						{
+							var entry = new EventSystems.EventTrigger.Entry { eventID = EventSystems.EventTriggerType.PointerUp };
+							entry.callback.AddListener(_ => Run(args));
+							(go.GetComponents<EventSystems.EventTrigger>().FirstOrDefault() ?? go.AddComponent<EventSystems.EventTrigger>()).triggers.Add(entry);
+						}
+						else go.GetComponent<UI.Button>().onClick.AddListener(() => Run(args));
+					}
 				}
 		}
 

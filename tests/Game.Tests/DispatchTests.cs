@@ -44,6 +44,10 @@ public class DispatchTests
 		run.Tap("ModalCanvas/ModalDispatchStart/addButton");
 		run.Tap("ModalCanvas/ModalDispatchStart/addButton");
 		Assert.Contains("ModalDispatchStart/mIndication \"1\"", run.Screen());
+		run.Tap("ModalCanvas/ModalDispatchStart/subButton");
+		Assert.Contains("ModalDispatchStart/mIndication \"0\"", run.Screen());
+		Assert.True(GameHost.Type("ModalCanvas/ModalDispatchStart/mSlider", "1"));
+		Assert.Contains("ModalDispatchStart/mIndication \"1\"", run.Screen());
 		run.Tap("ModalCanvas/ModalDispatchStart/startButton");
 		Yes(run);
 		Assert.True(run.Until(() => Scene() == "DispatchResult", 10));
@@ -95,8 +99,9 @@ public class DispatchTests
 		GlobalData.Get().dispatchResultId = 2;
 		run.Host.Command("scene DispatchResult", Console.Out);
 		Assert.Contains("DispatchResultSceneManager/mBackImage [battle_bg_01_05]", run.Screen());
-		// the end effect: two words or three, the losing back only on a failure
-		var word1 = (RectTransform)GameHost.Find("DispatchResultSceneManager/mEndEffect/word1").transform;
+		// the end effect, hidden until the staging ends: two words or three, the losing back only on a failure
+		Assert.Null(GameHost.Find("DispatchResultSceneManager/mEndEffect"));
+		var word1 = (RectTransform)run.WaitFor("DispatchResultSceneManager/mEndEffect/word1", 60).transform;
 		Assert.True(run.Until(() => word1.anchoredPosition.x != 0, 60));
 		Assert.Equal(word1X, word1.anchoredPosition.x);
 		Assert.Equal(loseBack, GameHost.Find("DispatchResultSceneManager/mEndEffect/loseBack") != null);

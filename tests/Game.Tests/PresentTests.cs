@@ -150,6 +150,10 @@ public class PresentTests
 			run.Wait(1);
 			Assert.Equal("page_no=1&limit=10", run.Server.LastBody["get/present_box_info"]);
 			Assert.Contains("\"1/2\"", run.Screen());
+			// the page selector's cell of page 2
+			Assert.True(run.Tap(Box + "scroll_page_view_root_/Content/prefab_page_cell_(Clone)/text_number_#2"));
+			Assert.True(run.Until(() => run.Screen().Contains("\"2/2\""), 10));
+			Assert.Equal("page_no=2&limit=10", run.Server.LastBody["get/present_box_info"]);
 			Assert.Empty(Engine.Exceptions);
 		}
 	}

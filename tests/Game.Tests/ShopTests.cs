@@ -107,22 +107,20 @@ public class ShopTests
 	public void TheOdenShopListsItsGoodsByTabAndPageAndSellsACharacterAtItsDiscountPrice()
 	{
 		using var run = RunWithOden(100);
-		var shop = OdenShop(run);
+		OdenShop(run);
 		Assert.Equal(new[] { "おそ松 50", "カラ松 100", "チョロ松 99,999" }, Titles());
 		Assert.Equal("1/1", Text("OdenShopManager/mPageText"));
 		Assert.True(run.Tap("OdenShopManager/mDekopin/mButton"));
 		Assert.Equal("チョロ松 10", Titles()[0]);
 
-		shop.TouchChangeTab(0);
-		run.Wait(0.1f);
+		Assert.True(run.Tap("OdenShopManager/mNormalItemTab"));
 		Assert.Equal(10, Cells().Length);
 		Assert.Equal("1/2", Text("OdenShopManager/mPageText"));
 		Assert.True(run.Tap("OdenShopManager/mPageNextButton"));
 		Assert.Equal(new[] { "APレベルMAX3個 39" }, Titles());
 		Assert.Equal("2/2", Text("OdenShopManager/mPageText"));
 
-		shop.TouchChangeTab(1);
-		run.Wait(0.1f);
+		Assert.True(run.Tap("OdenShopManager/mLimitedItemTab"));
 		Cells()[1].TouchItem();
 		run.Wait(0.5f);
 		Assert.Equal("50", Text(Detail + "mNeedOden"));

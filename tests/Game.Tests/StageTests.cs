@@ -42,14 +42,20 @@ public class StageTests
 	public void AStageIsStartedWithTheChosenTeamAndItemForItsCost()
 	{
 		using var run = new GameRun().ThroughTitle();
+		// the team edit's event filter (its caller, the Team scene, is not in this code): the chosen event filters its list
+		GameHost.Call("ModalStrategyCharaFilter.Open", new[] { "null" });
+		Assert.True(run.Tap("ModalCanvas/ModalStrategyCharaFilter/mCharaListParent/EditEventList(Clone)/mGridLayout/TeamEditEventImage(Clone)/evnetImage"));
+		Assert.Equal(1, GlobalData.Get().strategy_evnet_id_filter_values);
+		run.Wait(0.5f);
 		OpenStage(run);
 		Assert.Equal("はじまりの球場", Text(First + "text_stage_name_"));
 		Assert.True(run.Tap(First + "sortieTeamPoint/SortieTeamForSelect(Clone)/buttonRight"));
-		var second = Next(run);
+		Next(run);
 		Assert.Equal("5", Text(Second + "stageCost"));
 		Assert.Equal("1", Text(Second + "items0"));
 
-		second.TouchItemButton(0);
+		Assert.Null(GameHost.Find(Second + "itemChecks0"));
+		Assert.True(run.Tap(Second + "items0"));
 		Assert.Equal("0", Text(Second + "items0"));
 		Assert.NotNull(GameHost.Find(Second + "itemChecks0"));
 		Assert.True(run.Tap(Second + "startButton"));
@@ -60,6 +66,7 @@ public class StageTests
 		Assert.Equal(0, gd.use_item_have_number[1001]);
 		Assert.Contains("team_id=2", run.Server.LastBody["sortie/main_flag"]);
 		Assert.Contains("cost_stage_point=5", run.Server.LastBody["cost/stage_point"]);
+		Assert.Contains("use_item=%5B1001%5D", run.Server.LastBody["cost/stage_point"]);
 		Assert.Equal((0, 0), (gd.chapterId, gd.stageId));
 		Assert.Empty(Engine.Exceptions);
 	}

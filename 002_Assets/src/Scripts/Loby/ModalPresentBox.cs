@@ -501,6 +501,7 @@ public class ModalPresentBox : ModalBaseWithCallback, IModalPresentBoxConnection
 		RefleshPageCountText(GetCurrentPage(), max_page);
 		RefleshWarningPresentText();
 		RefleshWarningHistoryText();
+		CreatePage();
 
 		yield return StartCoroutine(ChangePageRoutine(false));
 
