@@ -53,6 +53,21 @@ public sealed class GameHost : IDisposable
 		[("ModalStageSelectSecond", "list_image_items_num_bg")] = 7,
 		[("DispatchResultSceneManager", "mUnitParents")] = 3,
 		[("SeriesPanel", "compIcons")] = 6,
+		[("ModalCharaFilter", "rareFilterButtons")] = 3,
+		[("ModalCharaFilter", "charaGroupFilterButtons")] = 7,
+		[("ModalCharaFilter", "attackTypeFilterButtons")] = 5,
+		[("ModalCharaFilter", "sortButtons")] = 11,
+	};
+
+	/// <summary>(class, serialized array field.field of its elements) → the values that the scene data gives that field of each element, in order (one value: every element).</summary>
+	public static readonly Dictionary<(string, string), string> ValueTable = new Dictionary<(string, string), string>
+	{
+		[("ModalCharaFilter", "rareFilterButtons.rareValue")] = "ONE_TWO,THREE,FOUR",
+		[("ModalCharaFilter", "charaGroupFilterButtons.filterType")] = "CHARA_GROUP",
+		[("ModalCharaFilter", "charaGroupFilterButtons.charaGroupValue")] = "OTHER,OSO,KARA,CHORO,ICHI,JUSHI,TODO",
+		[("ModalCharaFilter", "attackTypeFilterButtons.filterType")] = "ATTACK_TYPE",
+		[("ModalCharaFilter", "attackTypeFilterButtons.attackTypeValue")] = "Normal,Flying,Antiair,Dual,DualFly",
+		[("ModalCharaFilter", "sortButtons.sortId")] = "0,1,2,3,4,5,6,7,8,9,10",
 	};
 
 	/// <summary>(class, field) → true: a project component field that is a live object of the scene; false: a GameObject field that is a prefab.</summary>
@@ -98,12 +113,22 @@ public sealed class GameHost : IDisposable
 		[("SeriesView", "seriesUnit")] = false,
 		[("OdenShopManager", "mDekopin")] = true,
 		[("OdenShopManager", "mOdenItemObject")] = false,
+		[("ModalCharaFilter", "rareFilterButtons")] = true,
+		[("ModalCharaFilter", "charaGroupFilterButtons")] = true,
+		[("ModalCharaFilter", "attackTypeFilterButtons")] = true,
+		[("ModalCharaFilter", "sortButtons")] = true,
 	};
 
 	/// <summary>(class, field) whose object the scene data keeps inactive until the code shows it.</summary>
 	public static readonly (string, string)[] InactiveTable =
 	{
 		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"),
+	};
+
+	/// <summary>(class, prefab name) whose component the blank prefab holds from load, where the code looks through its children before it asks for the component.</summary>
+	public static readonly (string, string)[] PrefabTable =
+	{
+		("CharaListCell", "CharaListCell"),
 	};
 
 	/// <summary>Plain objects that every scene holds: the canvas that modals and waiting boards open in, the panel of the maintenance notice.</summary>
@@ -114,6 +139,7 @@ public sealed class GameHost : IDisposable
 	{
 		[("PresentBoxListView", "prefab_cell_")] = "PresentCell",
 		[("SeriesView", "Room:seriesUnit")] = "RoomUnit",
+		[("RoomSceneManager", "seriesView")] = "RoomSeriesView",
 	};
 
 	/// <summary>(class, field) → the size (width, height) of the field's object, where the code lays out by it.</summary>
@@ -127,13 +153,13 @@ public sealed class GameHost : IDisposable
 	{
 		[("GachaSceneManager", "MultiGachaResult/cell0")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell1")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell2")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell3")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell4")] = "GachaUnitCell",
 		[("LibraryUnlockStateIcon", "charaView/CastName")] = "UnityEngine.UI.Text", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon1")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon2")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon3")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon4")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon5")] = "UnityEngine.UI.Image",
-		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "UnityEngine.UI.Image", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story01")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story02")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story03")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story04")] = "UnityEngine.UI.Button",
-		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story05")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story06")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story07")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story08")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story09")] = "UnityEngine.UI.Button", [("SiriesStory", "StoryButtonMenu/StoryButtons/Story10")] = "UnityEngine.UI.Button",
-		[("SiriesStory", "StoryButtonMenu/StoryButtons/Story11")] = "UnityEngine.UI.Button",
+		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon6")] = "UnityEngine.UI.Image", [("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu/IconVoices/Icon7")] = "UnityEngine.UI.Image", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story01")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story02")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story03")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story04")] = "UnityEngine.UI.Button",
+		[("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story05")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story06")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story07")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story08")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story09")] = "UnityEngine.UI.Button", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story10")] = "UnityEngine.UI.Button",
+		[("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story11")] = "UnityEngine.UI.Button",
 		[("GachaSceneManager", "MultiGachaResult/cell5")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell6")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell7")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell8")] = "GachaUnitCell", [("GachaSceneManager", "MultiGachaResult/cell9")] = "GachaUnitCell",
 	};
 
-	/// <summary>(class, button field) → the method that the scene data wires the button to (a dotted field path reaches into a serialized class).</summary>
+	/// <summary>(class, button field) → the method that the scene data wires the button to (a dotted field path reaches into a serialized class; "Scene:field": in that scene alone; "": the object's own button).</summary>
 	public static readonly Dictionary<(string, string), string> WiringTable = new Dictionary<(string, string), string>
 	{
 		[("TitleSceneManager", "titleStartObj.startObject")] = "TouchButtonStart",
@@ -208,7 +234,7 @@ public sealed class GameHost : IDisposable
 		[("LibraryUnlockStateIcon", "charaView/VoiceButtonMenu")] = "TouchVoiceMenuButton",
 		[("SiriesStory", "StoryButtonMenu")] = "TouchStoryMenuButton",
 		[("SeriesView", "whistleButton")] = "Whistle",
-		[("SeriesView", "ButtonBack")] = "TouchBack",
+		[("SeriesView", "Library:ButtonBack")] = "TouchBack",
 		[("SeriesPanel", "seriesImage")] = "TapSeriesPanel",
 		[("ModalStory", "buttonOk")] = "OnOkButton",
 		[("ModalStory", "mSkipButton")] = "TouchButtonSkip",
@@ -219,6 +245,30 @@ public sealed class GameHost : IDisposable
 		[("OdenShopManager", "mPagePrevButton")] = "TouchPrevPage",
 		[("OdenShopManager", "mPageNextButton")] = "TouchNextPage",
 		[("ModalIncentiveCampaign", "shopBtn")] = "TouchShopBtn",
+		[("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story01")] = "TouchStoryButton(0)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story02")] = "TouchStoryButton(1)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story03")] = "TouchStoryButton(2)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story04")] = "TouchStoryButton(3)",
+		[("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story05")] = "TouchStoryButton(4)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story06")] = "TouchStoryButton(5)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story07")] = "TouchStoryButton(6)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story08")] = "TouchStoryButton(7)",
+		[("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story09")] = "TouchStoryButton(8)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story10")] = "TouchStoryButton(9)", [("LibrarySceneManager", "StoryButtonMenu/StoryButtons/Story11")] = "TouchStoryButton(10)",
+		[("LibrarySceneManager", "mConditionViewWindow")] = "TouchButtonConditionWindowClose",
+		[("RoomSceneManager", "mUICamera")] = "TouchCamera",
+		[("RoomSceneManager", "mUIParent/ButtonBack")] = "TouchBack",
+		[("RoomSceneManager", "mUIParent/ButtonRoomTeam")] = "TouchRoomTeam",
+		[("SeriesView", "ButtonBGImgChange")] = "TouchBGImgChange",
+		[("SeriesView", "ButtonBGMChange")] = "TouchBGMChange",
+		[("SeriesView", "ButtonAllAttack")] = "TouchAllAttack",
+		[("SeriesView", "ButtonAllDamage")] = "TouchAllDamage",
+		[("SeriesUnit", "eventTrigger")] = "OnTap",
+		[("RoomFormationView", "leftArrowObj")] = "TouchPagingChange(-1)",
+		[("RoomFormationView", "rightArrowObj")] = "TouchPagingChange(1)",
+		[("RoomFormationView", "sortChangeBtn")] = "TouchSortChange",
+		[("ModalResumeCharaChange", "sortChangeBtn")] = "TouchSortChange",
+		[("ModalResumeCharaChange", "charaModeBtn")] = "TouchCharaModeBtn",
+		[("ModalResumeCharaChange", "motionChangeButton")] = "TouchMotionChangeBtn",
+		[("ModalResumeCharaChange", "leftArrowObj")] = "TouchPagingChangeBtn(-1)",
+		[("ModalResumeCharaChange", "rightArrowObj")] = "TouchPagingChangeBtn(1)",
+		[("ModalResumeCharaChange", "scalingBtn")] = "TouchScalingBtn",
+		[("ModalResumeCharaChange", "buttonCancel")] = "TouchCancel",
+		[("ModalCharaFilter", "image_ok_btn")] = "TouchFilter",
+		[("BaseCharaFilterCheckButton", "")] = "OnClick",
 	};
 
 	/// <summary>(class, field) → the name of the field's object in the scene data ((class, "") names a scene's root object).</summary>
@@ -268,6 +318,8 @@ public sealed class GameHost : IDisposable
 		Load(WiringTable, Engine.Wiring, m => m);
 		Load(LiveTable, Engine.LiveFields, live => live);
 		Load(InactiveTable.ToDictionary(e => e, e => true), Engine.StartInactive, hidden => hidden);
+		Load(PrefabTable.ToDictionary(e => e, e => true), Engine.PrefabComponents, held => held);
+		Load(ValueTable, Engine.ElementValues, values => values.Split(','));
 		Load(SizeTable, Engine.Sizes, size => new Vector2(size.Item1, size.Item2));
 		Load(ChildTable, Engine.Children, name => name == "" ? null : AnyType(name));
 		Load(TypeTable, Engine.FieldTypes, GameType);

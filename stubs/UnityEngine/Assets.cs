@@ -14,7 +14,12 @@ namespace UnityEngine
 	{
 		internal static Object Blank(Type type, string name)
 		{
-			if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, false) { blankPrefab = true };
+			if (type == typeof(GameObject) || type == typeof(Object))
+			{
+				var go = new GameObject(name, false) { blankPrefab = true };
+				foreach (var held in Engine.PrefabComponents.Keys.Where(k => k.Item2 == name)) go.AddComponent(held.Item1);
+				return go;
+			}
 			if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Blank(typeof(GameObject), name)).GetComponent(type);
 			if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
 			var o = (Object)Activator.CreateInstance(type, true);

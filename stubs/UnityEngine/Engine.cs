@@ -32,8 +32,13 @@ namespace UnityEngine
 		public static (string name, Type[] types)[] SceneObjects = new (string, Type[])[0];
 		/// <summary>(class, field) → the name the scene data gives the field's object ((class, "") names a scene's root object); else the field's (class's) name.</summary>
 		public static readonly Dictionary<(Type, string), string> ObjectNames = new Dictionary<(Type, string), string>();
-		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to ("Method(arg)" passes one argument).</summary>
+		/// <summary>(class, button field) → the method of the class that the scene data wires the button's onClick to ("Method(arg)" passes one argument;
+		/// "Scene:field": in that scene alone; "": the button of the object itself, where the scene data holds that object).</summary>
 		public static readonly Dictionary<(Type, string), string> Wiring = new Dictionary<(Type, string), string>();
+		/// <summary>(class, serialized array field.field of its elements) → the value the scene data gives that field of each element, in order (one value: every element).</summary>
+		public static readonly Dictionary<(Type, string), string[]> ElementValues = new Dictionary<(Type, string), string[]>();
+		/// <summary>(class, prefab name) → true where the blank prefab of that name holds the class's component from load.</summary>
+		public static readonly Dictionary<(Type, string), bool> PrefabComponents = new Dictionary<(Type, string), bool>();
 		/// <summary>Folders searched by Resources.Load, as Unity's Resources folders.</summary>
 		public static readonly List<string> ResourceFolders = new List<string>();
 		/// <summary>Exceptions that game code threw inside a frame (logged, as Unity does, and kept for tests).</summary>
@@ -386,6 +391,8 @@ namespace UnityEngine
 				{
 					Lookup(ArrayLengths, target, f, out int n);
 					var items = Enumerable.Range(0, n).Select(i => Blank(owner, et, Name(target, f) + i, chain, live, false, hidden)).ToArray();
+					foreach (var v in ElementValues.Where(v => v.Key.Item1.IsInstanceOfType(target) && v.Key.Item2.StartsWith(f.Name + ".")))
+						for (int i = 0; i < n; i++) SetValue(items[i], v.Key.Item2.Substring(f.Name.Length + 1), v.Value[v.Value.Length == 1 ? 0 : i]);
 					if (ft.IsArray)
 					{
 						var arr = Array.CreateInstance(et, n);
@@ -413,6 +420,12 @@ namespace UnityEngine
 					f.SetValue(target, value);
 				}
 			}
+		}
+
+		static void SetValue(object item, string field, string text)
+		{
+			var f = item?.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			f?.SetValue(item, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, text) : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		static string Name(object target, FieldInfo f) => Lookup(ObjectNames, target, f, out var n) ? n : f.Name;
@@ -490,12 +503,15 @@ namespace UnityEngine
 			for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
 				foreach (var w in Wiring.Where(w => w.Key.Item1 == t))
 				{
+					var path = w.Key.Item2;
+					if (path.Contains(':') && !path.StartsWith(activeScene + ":") || path == "" && !c.gameObject.filled) continue;
+					path = path.Substring(path.IndexOf(':') + 1);
 					object v = c;
-					foreach (var part in w.Key.Item2.Split('.'))
+					foreach (var part in path.Split('.'))
 						v = v?.GetType().GetField(part, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(v);
-					if (v == c && !w.Key.Item2.Contains('.')) v = null;
-					if (v == null && t.GetField(w.Key.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-						v = c.transform.Find(w.Key.Item2)?.gameObject ?? Child(c.gameObject, w.Key.Item2);
+					if (v == c && !path.Contains('.')) v = null;
+					if (v == null && t.GetField(path, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+						v = path == "" ? c.gameObject : c.transform.Find(path)?.gameObject ?? Child(c.gameObject, path);
 					var button = v as UI.Button ?? (v as GameObject)?.GetComponent<UI.Button>() ?? (v as Component)?.GetComponent<UI.Button>();
 					var call = w.Value.TrimEnd(')').Split('(');
 					var m = FindMethod(c.GetType(), call[0], call.Length - 1);

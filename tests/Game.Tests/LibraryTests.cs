@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -6,9 +9,9 @@ using Xunit;
 public class LibraryTests
 {
 	/// <summary>The Library scene after the Title flow, its notice of released voices closed.</summary>
-	static (GameRun, LibrarySceneManager) Library()
+	static (GameRun, LibrarySceneManager) Library(string serverData = null)
 	{
-		var run = new GameRun().ThroughTitle();
+		var run = new GameRun(serverData: serverData).ThroughTitle();
 		run.Host.Command("scene Library", Console.Out);
 		Assert.NotNull(run.WaitFor("ModalMessage/okButton", 5));
 		Assert.Contains("\"新しいボイスが開放されました\"", run.Screen());
@@ -41,7 +44,7 @@ public class LibraryTests
 		Assert.Contains("StoryButtonMenu/StoryButtons/Story01/Text", screen);
 		Assert.DoesNotContain("StoryButtons/Story02/Text", screen);
 
-		library.TouchStoryButton(0);
+		Assert.True(run.Tap("LibrarySceneManager/StoryButtonMenu/StoryButtons/Story01"));
 		run.Wait(1);
 		Assert.Contains("ModalStory/textMessage \"イベント開幕だ！\"", run.Screen());
 		run.Tap("ModalCanvas/ModalStory/buttonOk");
@@ -57,7 +60,7 @@ public class LibraryTests
 
 		run.Tap("LibrarySceneManager/Header/listChangeButton");
 		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
-		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)"));
+		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)/charaListButton"));
 		Assert.Contains("LibrarySceneManager/charaNameText \"おそ松\"", run.Screen());
 		library.TouchVoiceButton(0);
 		Assert.Equal(1, VoicesPlayed());
@@ -104,6 +107,37 @@ public class LibraryTests
 		var screen = run.Screen();
 		Assert.Contains("ModalCondition/titleText \"攻撃ボイスの開放条件\"", screen);
 		Assert.Contains("ModalCondition/conditionText \"ステージ3をクリアする\"", screen);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ALockedCharactersCellDoesNotOpenAndALockedStoryDoesNot()
+	{
+		// Choromatsu, not owned, listed first in Osomatsu's group
+		var data = GameRun.CopyServerData();
+		var master = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "master/Unit.json"))).AsArray();
+		var choro = master.First(r => (int)r["kind"] == 1 && (int)r["unit_id"] == 3);
+		master.Remove(choro);
+		choro["group_id"] = 1;
+		master.Insert(0, choro);
+		File.WriteAllText(Path.Combine(data, "master/Unit.json"), master.ToJsonString());
+		var (run, library) = Library(data);
+		using var _ = run;
+		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
+		Assert.Contains("CharaListCell(Clone)/charaListButton (button, off)", run.Screen());
+		// neither the cell nor its button opens it
+		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)"));
+		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)/charaListButton"));
+		Assert.False(library.charaView.activeSelf);
+		Assert.True(library.charaList.activeSelf);
+
+		run.Tap("LibrarySceneManager/charaList/ButtonBack");
+		run.Tap("LibrarySceneManager/Header/listChangeButton");
+		run.Tap("LibrarySceneManager/seriesListParent/SeriesPanel(Clone)/seriesImage");
+		run.Wait(1);
+		Assert.True(run.Tap("LibrarySceneManager/StoryButtonMenu/StoryButtons/Story02"));
+		run.Wait(1);
+		Assert.Null(GameHost.Find("ModalCanvas/ModalStory"));
 		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -163,6 +163,64 @@ public class RoomTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void TheRoomsCameraBackAndTeamButtonsAndTheResumeEditorsButtonsAndFilterWork()
+	{
+		using var run = new GameRun(serverData: SixOwned()).ThroughTitle();
+		var gd = GlobalData.Get();
+		OpenRoom(run, 0);
+		Assert.True(run.Tap("RoomSceneManager/mUICamera"));
+		run.Wait(1);
+		Assert.Single(Directory.GetFiles(run.DataDir, "ScreenShot_*.png"));
+		Assert.True(run.Tap("RoomSceneManager/mUIParent/ButtonBack"));
+		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "Map", 5));
+		SceneManager.LoadScene("Room");
+		run.Wait(2);
+		Assert.True(run.Tap("RoomSceneManager/mUIParent/ButtonRoomTeam"));
+		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "RoomTeam", 5));
+
+		LoadResume(run);
+		ModalResumeCharaChange.Open(null);
+		Assert.True(run.Tap(Resume + "scalingBtn"));
+		Assert.Equal(1, gd.resume_tutorial_flag);
+		Assert.Null(GameHost.Find(Resume + "scalingBtn"));
+		var name = gd.resumeData.chara_sprite_name;
+		Assert.True(run.Tap(Resume + "motionChangeButton"));
+		Assert.NotEqual(name, gd.resumeData.chara_sprite_name);
+		run.Tap(Resume + "backImageModeBtn");
+		Assert.Equal("1/2", Text(Resume + "pagingText"));
+		Assert.True(run.Tap(Resume + "rightArrowObj"));
+		Assert.Equal("2/2", Text(Resume + "pagingText"));
+		Assert.True(run.Tap(Resume + "leftArrowObj"));
+		Assert.Equal("1/2", Text(Resume + "pagingText"));
+		Assert.True(run.Tap(Resume + "charaModeBtn"));
+		Assert.Equal(6, Shown(Resume + "cellParent").Length);
+
+		// the filter: one choice per value; rarity 3 only, by level
+		Assert.True(run.Tap(Resume + "sortChangeBtn"));
+		var screen = run.Screen();
+		foreach (var (choices, n) in new[] { ("rareFilterButtons", 3), ("charaGroupFilterButtons", 7), ("attackTypeFilterButtons", 5), ("sortButtons", 11) })
+			Assert.Equal(n, screen.Split('\n').Count(l => l.StartsWith("ModalCanvas/ModalCharaFilter/" + choices) && l.EndsWith("(button)")));
+		const string Filter = "ModalCanvas/ModalCharaFilter/";
+		Assert.True(run.Tap(Filter + "rareFilterButtons0"));
+		Assert.Null(GameHost.Find(Filter + "rareFilterButtons0/CheckImage"));
+		run.Tap(Filter + "rareFilterButtons2");
+		run.Tap(Filter + "sortButtons3");
+		Assert.True(run.Tap(Filter + "image_ok_btn"));
+		run.Wait(1);
+		Assert.Equal((int)TeamSceneManager.Sort.Level, gd.sort_id);
+		Assert.Equal(new[] { (int)CharaRareFilterValue.THREE }, gd.rare_filter_values);
+		Assert.Equal(new[] { "チョロ松" }, Shown(Resume + "cellParent"));
+
+		Assert.True(run.Tap(Resume + "buttonCancel"));
+		run.Wait(1);
+		Assert.True(run.Tap("ModalCanvas/ModalSelectYesNo/noButton"));
+		run.Wait(1);
+		Assert.Equal(name, gd.resumeData.chara_sprite_name);
+		Assert.Null(GameHost.Find(Resume + "cellParent"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	/// <summary>The room team as the RoomTeam scene saved it, then the Room scene, the tutorial closed.</summary>
 	static void OpenRoom(GameRun run, params int[] team)
 	{
