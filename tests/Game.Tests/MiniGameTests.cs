@@ -144,19 +144,23 @@ public class MiniGameTests
 		GlobalData.Get().daily_minigame_flag = 1;
 		run.Host.Command("scene Debug_MiniGame", Console.Out);
 		run.Wait(1);
-		foreach (var toggle in new[] { "toggle_custom_", "toggle_units_", "list_toggle_units_0", "toggle_error_check_", "toggle_error_start_", "toggle_login_days_" })
+		foreach (var toggle in new[] { "toggle_custom_", "toggle_units_", "list_toggle_units_0", "toggle_error_check_", "toggle_error_start_", "toggle_login_days_", "toggle_finish_target_", "toggle_series_" })
 			Assert.True(run.Tap("Debug_MiniGame/" + toggle));
-		var days = GameHost.Find("Debug_MiniGame/slider_login_days_").GetComponent<Slider>();
-		days.maxValue = 6;
-		days.value = 5;
+		Assert.True(GameHost.Type("Debug_MiniGame/slider_login_days_", "5"));
+		Assert.True(GameHost.Type("Debug_MiniGame/slider_finish_target_", "6"));
+		// the series choice: its list opens, the second series is chosen and named
+		Assert.True(run.Tap("Debug_MiniGame/text_series_name_"));
+		Assert.True(run.Tap("Debug_MiniGame/object_series_select_/trans_contents_root_/prefab_series_cell_(Clone)/text_series_name_#2"));
+		Assert.Null(GameHost.Find("Debug_MiniGame/object_series_select_"));
+		Assert.Equal("河川敷の決闘", GameHost.Find("Debug_MiniGame/text_series_name_").GetComponent<Text>().text);
 		Assert.True(run.Tap("Debug_MiniGame/button_play_start"));
 		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "DailyMiniGame", 10));
 		var status = UnityEngine.Object.FindObjectOfType<Debug_MiniGameStatus>();
 		Assert.False(status.IsNormalMode);
-		Assert.Equal(5, status.LoginDays);
+		Assert.Equal((5, 6), (status.LoginDays, status.FinishTargetId));
 		Assert.True(status.IsErrorStart);
 		Assert.Equal(new[] { true, false, false, false, false, false }, status.ListPossession);
-		Assert.Equal(-1, status.SeriesIndex);
+		Assert.Equal(1, status.SeriesIndex);
 		// the game reads none of them: no error at the start, and the server's day of the game
 		Assert.True(run.Until(() => State() == "InGame", 30));
 		Taps(1);
