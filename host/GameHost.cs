@@ -139,6 +139,7 @@ public sealed class GameHost : IDisposable
 		[("TitleSceneManager", "titleStartObj.startObject")] = "TouchButtonStart",
 		[("TitleSceneManager", "titleStartObj.optionObject")] = "TouchButtonOption",
 		[("TitleSceneManager", "titleStartObj.modelchangeObject")] = "TouchModelChenge",
+		[("ModalModelChengeSelect", "decideButton")] = "TouchDecide",
 		[("RoomSceneManager", "mUIMother")] = "TouchMother",
 		[("RoomSceneManager", "mMovieButtonObj")] = "ToucheButtonMovie",
 		[("ModalResumeCharaChange", "backImageModeBtn")] = "TouchBackImageModeBtn",

@@ -212,6 +212,7 @@ public class GlobalData
 	public void DailyMiniGameSave() { Write("daily_minigame_flag"); }
 	public void RoomTutorialSave() { Write("room_tutorial_flag"); }
 	public void TakeOverNewUserSave() { Write("takeover_new_user"); }
+	public void TakeOverSave() { Write(TAKEOVER_KEYS); }
 	public void SaveRoomPlayedWords() { Write("room_played_words"); }
 
 	// 全データを消して新規ユーザーとしてタイトルからやり直す
