@@ -29,8 +29,6 @@ public class DebugTests
 	public void TheMenuGrantsCoinsAndItemsThatAreSavedAndOpensEveryUnitThroughTheServersDebugApi()
 	{
 		var data = GameRun.CopyServerData();
-		// no model change here: the first id is not taken over, so the second start loads it
-		File.Delete(Path.Combine(data, "user", "own.User-id=100001.json"));
 		string dataDir;
 		uint money;
 		using (var run = OpenDebug(new GameRun(serverData: data).ThroughTitle()))

@@ -25,8 +25,11 @@ public class TakeOverTests
 	[Fact]
 	public void AModelChangeShowsThisIdAndPasswordAndTheNextStartLoadsTheTakenOverAccount()
 	{
+		// the server refuses the old id once it is handed over (the stand-in keeps no state: the answer is served for that)
+		var data = GameRun.CopyServerData();
+		File.WriteAllText(Path.Combine(data, "user", "own.User-id=100001.json"), "{\"Error\":10010,\"Comment\":\"このIDのデータは引き継ぎ済みです\"}");
 		string dataDir;
-		using (var run = new GameRun().ThroughTitle())
+		using (var run = new GameRun(serverData: data).ThroughTitle())
 		{
 			dataDir = run.DataDir;
 			TakeOver(run, "200002", "p200002");
@@ -42,7 +45,7 @@ public class TakeOverTests
 			Assert.Equal("Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Assert.Empty(UnityEngine.Engine.Exceptions);
 		}
-		using (var run = new GameRun(dataDir: dataDir))
+		using (var run = new GameRun(dataDir: dataDir, serverData: data))
 		{
 			Assert.True(run.Until(() => run.Screen().Contains("\"Ver. "), 20));
 			Assert.Contains("\"ID : 200002\"", run.Screen());
