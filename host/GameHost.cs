@@ -345,7 +345,7 @@ public sealed class GameHost : IDisposable
 		Load(LiveTable, Engine.LiveFields, live => live);
 		Load(InactiveTable.ToDictionary(e => e, e => true), Engine.StartInactive, hidden => hidden);
 		Load(PrefabTable.ToDictionary(e => e, e => true), Engine.PrefabComponents, held => held);
-		Load(ValueTable, Engine.ElementValues, values => values.Split(','));
+		Load(ValueTable, Engine.FieldValues, values => values.Split(','));
 		Load(SizeTable, Engine.Sizes, size => new Vector2(size.Item1, size.Item2));
 		Load(ChildTable, Engine.Children, name => name == "" ? null : AnyType(name));
 		Load(TypeTable, Engine.FieldTypes, GameType);

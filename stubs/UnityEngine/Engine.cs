@@ -37,7 +37,7 @@ namespace UnityEngine
 		/// a method that takes the value of a slider or toggle listens to its change, a slider's method without it to its release ("A, B": both).</summary>
 		public static readonly Dictionary<(Type, string), string> Wiring = new Dictionary<(Type, string), string>();
 		/// <summary>(class, serialized field.member) → the value the scene data gives that field or property of the field's object, or of each element of an array, in order (one value: every element).</summary>
-		public static readonly Dictionary<(Type, string), string[]> ElementValues = new Dictionary<(Type, string), string[]>();
+		public static readonly Dictionary<(Type, string), string[]> FieldValues = new Dictionary<(Type, string), string[]>();
 		/// <summary>(class, prefab name) → true where the blank prefab of that name holds the class's component from load.</summary>
 		public static readonly Dictionary<(Type, string), bool> PrefabComponents = new Dictionary<(Type, string), bool>();
 		/// <summary>Folders searched by Resources.Load, as Unity's Resources folders.</summary>
@@ -425,7 +425,7 @@ namespace UnityEngine
 
 		static void SetValues(object target, FieldInfo f, object[] items)
 		{
-			foreach (var v in ElementValues.Where(v => v.Key.Item1.IsInstanceOfType(target) && v.Key.Item2.StartsWith(f.Name + ".")))
+			foreach (var v in FieldValues.Where(v => v.Key.Item1.IsInstanceOfType(target) && v.Key.Item2.StartsWith(f.Name + ".")))
 				for (int i = 0; i < items.Length; i++) SetValue(items[i], v.Key.Item2.Substring(f.Name.Length + 1), v.Value[v.Value.Length == 1 ? 0 : i]);
 		}
 
