@@ -81,6 +81,8 @@ public class LoginBonusTests
 	{
 		var data = GameRun.CopyServerData();
 		File.WriteAllText(Path.Combine(data, "login", "bonus_to_box.json"), "{\"loginbonus\":{\"lap\":1,\"day\":4},\"sp_loginbonus\":[{\"logbo_id\":1,\"max_step\":4,\"step\":2}],\"next_logbo\":\"2018-06-02 04:00:00\"}");
+		var master = Path.Combine(data, "master", "SpLoginBonusData.json");
+		File.WriteAllText(master, File.ReadAllText(master).Replace("\"item_category\":4000,\"amount\":5", "\"item_category\":100003,\"amount\":1"));
 		using var run = new GameRun(serverData: data).ThroughTitle();
 		run.Wait(0.5f);
 		Assert.True(run.Tap("LoginBonusScene/listView"));
@@ -89,14 +91,19 @@ public class LoginBonusTests
 		Assert.True(run.Until(() => Scene() == "SpecialLoginBonus", 5));
 		run.Wait(0.5f);
 		var cells = GameHost.Find("SpecialLoginBonusScene/listView").GetComponentsInChildren<SpecialLoginBonusCell>(true);
-		// the rewards of SpLoginBonusData, logbo 1, days 1-4
-		Assert.Equal(new[] { "✕1000", "✕10", "✕1", "✕5" }, cells.Select(c => c.numText.text));
+		// the rewards of SpLoginBonusData, logbo 1, days 1-4 (day 4: one チョロ松)
+		Assert.Equal(new[] { "✕1000", "✕10", "✕1", "✕1" }, cells.Select(c => c.numText.text));
 		Assert.Equal(new[] { true, false, false, false }, cells.Select(c => c.stamp.activeSelf));
 		run.Wait(3);
 		Assert.Equal(new[] { true, true, false, false }, cells.Select(c => c.stamp.activeSelf));
 
 		// day 2: 10 free store coins
 		TapShowsTheBonusThenTheMap(run, "SpecialLoginBonusScene/listView", "×10", 3002);
+		// day 4: the unit reward names its unit, not the unit numbered by its count
+		GlobalData.Get().special_login_bonus_step = 4;
+		run.Host.Command("scene SpecialLoginBonus", System.Console.Out);
+		run.Wait(0.5f);
+		TapShowsTheBonusThenTheMap(run, "SpecialLoginBonusScene/listView", "チョロ松", 100003);
 	}
 
 	[Fact]

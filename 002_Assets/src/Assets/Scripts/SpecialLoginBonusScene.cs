@@ -73,7 +73,8 @@ public class SpecialLoginBonusScene : MonoBehaviour {
 		}
 
 		var data = SpecialLoginBonusData.Get(logbo_id, today_step);
-		ModalBonusGet.OpenDispOnly(ModalBonusGet.Kind.SpecialLogin, data.item_category, data.amount, !GlobalData.Get().UnitOpenFlagByItemCategory(data.amount, data.item_category), null);	// Modalを表示.
+		int num = (data.item_category < (int)ItemData.ItemCategory.NormalUnit) ? data.amount : 0;	// ユニットは種別から.
+		ModalBonusGet.OpenDispOnly(ModalBonusGet.Kind.SpecialLogin, data.item_category, num, !GlobalData.Get().UnitOpenFlagByItemCategory(num, data.item_category), null);	// Modalを表示.
 		SingletonMonoBehaviour<SoundManager>.Instance.playVoice(SoundManager.VOICE.LOGIN_BONUS);
 	}
 
