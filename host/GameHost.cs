@@ -24,7 +24,7 @@ public sealed class GameHost : IDisposable
 		["LoginBonus"] = new[] { "LoginBonusScene" },
 		["SpecialLoginBonus"] = new[] { "SpecialLoginBonusScene" },
 		["Debug"] = new[] { "DebugScene" },
-		["Debug_MiniGame"] = new[] { "Debug_MiniGame", "Debug_MiniGameToggleMask" },
+		["Debug_MiniGame"] = new[] { "Debug_MiniGame&Debug_MiniGameLoginDays&Debug_MiniGameFinishType&Debug_MiniGameBaseType", "Debug_MiniGameToggleMask" },
 		["Shop"] = new[] { "OdenShopManager" },
 	};
 
@@ -45,6 +45,7 @@ public sealed class GameHost : IDisposable
 		[("DailyMiniGameBonusEffectFsm", "list_login_number_")] = 2,
 		[("DailyMiniGameGradeUpEffectManager", "list_gradeup_effcet_")] = 1,
 		[("Debug_MiniGame", "list_toggle_units_")] = 6,
+		[("Debug_MiniGame", "list_toggle_bg_")] = 3,
 		[("DeckView", "sortieTeam")] = 2,
 		[("ModalStageSelectBase", "list_image_enemmy_attack_type_")] = 1,
 		[("ModalStageSelectSecond", "items")] = 7,
@@ -203,6 +204,7 @@ public sealed class GameHost : IDisposable
 		[("Debug_MiniGame", "object_series_select_")] = "OnClick_CloseCell",
 		[("Debug_MiniGameSeriesCell", "text_series_name_")] = "OnClick",
 		[("Debug_MiniGameToggleMask", "toggle_normal_")] = "OnToggleChange",
+		[("Debug_MiniGameSliderTextLinker", "slider_")] = "OnValueChanged",
 		[("ModalDailyMiniGameResult", "image_bonus_list_")] = "OnClickDetails",
 		[("DebugScene", "BackButton")] = "Back", [("DebugScene", "AllDataResetButton")] = "AllDataReset", [("DebugScene", "StageClearButton")] = "ChangeStageClearStatus", [("DebugScene", "NativeTestButton")] = "TouchNativeTest", [("DebugScene", "CoinGetButton")] = "TouchCoinGet", [("DebugScene", "StoreCoinGetButton")] = "TouchStoreCointGet", [("DebugScene", "OdenGetButton")] = "TouchOdenGet", [("DebugScene", "BundleCacheClearButton")] = "TouchBundleCacheClear",
 		[("DebugScene", "MovieButton")] = "TouchMovie", [("DebugScene", "AllCharaGetButton")] = "TouchAllCharaGet", [("DebugScene", "VoiceReleaseButton")] = "TouchVoiceRelease", [("DebugScene", "PresentLimitGetButton")] = "TouchPresentLimitGet", [("DebugScene", "ItemMaxButton")] = "TouchItemMax", [("DebugScene", "EventPointGetButton")] = "TouchEventPointGet", [("DebugScene", "EnemyPlusButton")] = "EnemyPlus", [("DebugScene", "CharaGetButton")] = "TouchCharaGet",
@@ -305,6 +307,9 @@ public sealed class GameHost : IDisposable
 		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
 		[("GachaUIList", "uiParent")] = "scroll/Content",
 		[("Debug_MiniGame", "trans_contents_root_")] = "object_series_select_/trans_contents_root_",
+		[("Debug_MiniGameLoginDays", "slider_")] = "slider_login_days_", [("Debug_MiniGameLoginDays", "text_")] = "slider_login_days_/text_",
+		[("Debug_MiniGameFinishType", "slider_")] = "slider_finish_target_", [("Debug_MiniGameFinishType", "text_")] = "slider_finish_target_/text_",
+		[("Debug_MiniGameBaseType", "slider_")] = "slider_break_", [("Debug_MiniGameBaseType", "text_")] = "slider_break_/text_",
 	};
 
 	public static readonly Assembly Game = Assembly.Load("Game");

@@ -478,8 +478,9 @@ namespace UnityEngine
 				// a name with a path places the object under the objects of that path, as the scene data does
 				var parent = owner;
 				foreach (var part in name.Split('/').SkipLast(1)) parent = parent.transform.Find(part)?.gameObject ?? Child(parent, part);
-				// a bare object that a path already placed there is the field's own object
-				var go = parent.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.filled && g.name == name.Split('/').Last() && g.components.Count == 1);
+				// a bare object that a path already placed there is the field's own object; one that holds the type already is that object's component
+				var go = parent.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.filled && g.name == name.Split('/').Last() && (g.components.Count == 1 || g.components.Skip(1).Any(type.IsInstanceOfType)));
+				if (go?.components.Skip(1).FirstOrDefault(type.IsInstanceOfType) is Component named) return named;
 				if (go == null)
 				{
 					go = new GameObject(name.Split('/').Last(), owner.inScene) { filled = true, fromField = !live, blankPrefab = true };

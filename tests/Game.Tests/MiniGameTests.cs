@@ -138,32 +138,34 @@ public class MiniGameTests
 	}
 
 	[Fact]
-	public void TheDebugScenesSettingsAreCarriedIntoTheGameItStartsWhichPlaysByTheServersAnswer()
+	public void TheDebugScenesSettingsReplaceTheServersInTheGameItStarts()
 	{
 		using var run = new GameRun().ThroughTitle();
 		GlobalData.Get().daily_minigame_flag = 1;
 		run.Host.Command("scene Debug_MiniGame", Console.Out);
 		run.Wait(1);
-		foreach (var toggle in new[] { "toggle_custom_", "toggle_units_", "list_toggle_units_0", "toggle_error_check_", "toggle_error_start_", "toggle_login_days_", "toggle_finish_target_", "toggle_series_" })
+		foreach (var toggle in new[] { "toggle_custom_", "toggle_units_", "list_toggle_units_0", "toggle_login_days_", "toggle_finish_target_", "toggle_series_" })
 			Assert.True(run.Tap("Debug_MiniGame/" + toggle));
 		Assert.True(GameHost.Type("Debug_MiniGame/slider_login_days_", "5"));
 		Assert.True(GameHost.Type("Debug_MiniGame/slider_finish_target_", "6"));
-		// the series choice: its list opens, the second series is chosen and named
+		Assert.Equal(("5日目", "トド松"), (GameHost.Find("Debug_MiniGame/slider_login_days_/text_").GetComponent<Text>().text, GameHost.Find("Debug_MiniGame/slider_finish_target_/text_").GetComponent<Text>().text));
+		// the series choice: its list opens, the third series is chosen
 		Assert.True(run.Tap("Debug_MiniGame/text_series_name_"));
-		Assert.True(run.Tap("Debug_MiniGame/object_series_select_/trans_contents_root_/prefab_series_cell_(Clone)/text_series_name_#2"));
+		Assert.True(run.Tap("Debug_MiniGame/object_series_select_/trans_contents_root_/prefab_series_cell_(Clone)/text_series_name_#3"));
 		Assert.Null(GameHost.Find("Debug_MiniGame/object_series_select_"));
-		Assert.Equal("河川敷の決闘", GameHost.Find("Debug_MiniGame/text_series_name_").GetComponent<Text>().text);
 		Assert.True(run.Tap("Debug_MiniGame/button_play_start"));
-		Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "DailyMiniGame", 10));
-		var status = UnityEngine.Object.FindObjectOfType<Debug_MiniGameStatus>();
-		Assert.False(status.IsNormalMode);
-		Assert.Equal((5, 6), (status.LoginDays, status.FinishTargetId));
-		Assert.True(status.IsErrorStart);
-		Assert.Equal(new[] { true, false, false, false, false, false }, status.ListPossession);
-		Assert.Equal(1, status.SeriesIndex);
-		// the game reads none of them: no error at the start, and the server's day of the game
 		Assert.True(run.Until(() => State() == "InGame", 30));
+		// the chosen series, one unit owned (1000 at the bonus) and day 5's 260 a tap, where the server says series 1 and day 3
+		Assert.Equal("イベントの物語", GameHost.Find(Fsm + "text_serie_name_").GetComponent<Text>().text);
 		Taps(1);
-		Assert.Equal("7820/10000", GameHost.Find(Fsm + "text_hp_").GetComponent<Text>().text);
+		Assert.Equal("8740/10000", GameHost.Find(Fsm + "text_hp_").GetComponent<Text>().text);
+		// the error start toggle takes the game's start error
+		run.Host.Command("scene Debug_MiniGame", Console.Out);
+		run.Wait(1);
+		foreach (var toggle in new[] { "toggle_custom_", "toggle_error_check_", "toggle_error_start_", "button_play_start" })
+			Assert.True(run.Tap("Debug_MiniGame/" + toggle));
+		Assert.NotNull(run.WaitFor("ModalCanvas/ModalMessage", 60));
+		Assert.Equal("Error", State());
+		NoExceptions();
 	}
 }

@@ -606,6 +606,29 @@ public class DailyMiniGameSceneFsm : StateMachineBehaviour {
                 }
             }
 
+            // デバッグ設定で選ばれた値はサーバーの値に代わる
+            Debug_MiniGameStatus debug_status = ParentMachine.GetDebugStatus();
+            if( null != debug_status ) {
+                if( 0 <= debug_status.SeriesIndex ) {
+                    ParentMachine.series_id_ = debug_status.SeriesIndex;
+                }
+                if( 0 <= debug_status.BgId ) {
+                    bg_id_ = debug_status.BgId;
+                }
+                if( 0 <= debug_status.BreakId ) {
+                    ParentMachine.base_id_ = debug_status.BreakId;
+                }
+                if( 0 <= debug_status.FinishTargetId ) {
+                    ParentMachine.base_finish_id_ = debug_status.FinishTargetId;
+                }
+                if( 0 <= debug_status.LoginDays ) {
+                    ParentMachine.login_days_ = debug_status.LoginDays;
+                }
+                if( true == debug_status.IsErrorStart ) {
+                    is_connection_error_ = true;
+                }
+            }
+
             if( true == is_connection_error_ ) {
                 // 絵柄が選ばれていなかったら最低限のものを取ってくる
                 if( 1 > bg_id_ ) {
@@ -736,6 +759,11 @@ public class DailyMiniGameSceneFsm : StateMachineBehaviour {
                 ParentMachine.scale_halo_effect_ = Mathf.Max( ParentMachine.scale_halo_effect_, unit_scale );
 
                 sorted_index_index ++;
+            }
+
+            Debug_MiniGameStatus debug_status = ParentMachine.GetDebugStatus();
+            if( null != debug_status && null != debug_status.ListPossession ) {
+                ParentMachine.list_possession_ = new List<bool>( debug_status.ListPossession );
             }
 
             // 土台作成
@@ -901,6 +929,11 @@ public class DailyMiniGameSceneFsm : StateMachineBehaviour {
                 if( 1 != int.Parse( j.GetField( kPlay ).ToString() ) ) {
                     is_connection_error_ = true;
                 }
+            }
+
+            Debug_MiniGameStatus debug_status = ParentMachine.GetDebugStatus();
+            if( null != debug_status && true == debug_status.IsErrorResult ) {
+                is_connection_error_ = true;
             }
 
             if( true == is_connection_error_ ) {
@@ -1216,6 +1249,15 @@ public class DailyMiniGameSceneFsm : StateMachineBehaviour {
             return result;
         }
         return 0;
+    }
+
+    // デバッグシーンの設定（ノーマルモードでなければ）
+    private Debug_MiniGameStatus GetDebugStatus() {
+        Debug_MiniGameStatus status = GameObject.FindObjectOfType<Debug_MiniGameStatus>();
+        if( null == status || true == status.IsNormalMode ) {
+            return null;
+        }
+        return status;
     }
 
     protected string GetSeriesName() {
