@@ -123,12 +123,13 @@ public sealed class GameHost : IDisposable
 		[("ModalCharaFilter", "charaGroupFilterButtons")] = true,
 		[("ModalCharaFilter", "attackTypeFilterButtons")] = true,
 		[("ModalCharaFilter", "sortButtons")] = true,
+		[("ModalCharaFilter", "allCheckButton")] = true,
 	};
 
 	/// <summary>(class, field) whose object the scene data keeps inactive until the code shows it.</summary>
 	public static readonly (string, string)[] InactiveTable =
 	{
-		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("ModalStageSelectSecond", "itemChecks"), ("DispatchResultSceneManager", "mEndEffect"),
+		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("RoomSceneManager", "CopyRightImage"), ("ModalStageSelectSecond", "itemChecks"), ("DispatchResultSceneManager", "mEndEffect"),
 		("GachaSceneManager", "gachaEndButton"), ("GachaSceneManager", "replayButton"), ("GachaSceneManager", "afterMultiPlayUI"), ("GachaStatus", "newIcon"), ("SpecialLoginBonusCell", "stamp"),
 	};
 
@@ -303,6 +304,8 @@ public sealed class GameHost : IDisposable
 		[("AssetManager", "")] = "abManager",
 		[("FadeManager", "zoomImage")] = "ImageZoom",
 		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
+		[("LibrarySceneManager", "mConditionViewWindow")] = "ImageConditionWindow",
+		[("LibrarySceneManager", "charaListParent")] = "charaList/charaListParent",
 		[("GachaUIList", "uiParent")] = "scroll/Content",
 		[("Debug_MiniGame", "trans_contents_root_")] = "object_series_select_/trans_contents_root_",
 	};

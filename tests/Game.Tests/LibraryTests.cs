@@ -30,6 +30,7 @@ public class LibraryTests
 	{
 		var (run, library) = Library();
 		using var _ = run;
+		Assert.False(library.mConditionViewWindow.activeSelf);
 		Assert.True(run.Tap("LibrarySceneManager/Header/listChangeButton"));
 		Assert.True(library.seriesList.activeSelf);
 		// three series in the master data; the one whose first character is not shown is left out
@@ -60,7 +61,7 @@ public class LibraryTests
 
 		run.Tap("LibrarySceneManager/Header/listChangeButton");
 		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
-		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)/charaListButton"));
+		Assert.True(run.Tap("LibrarySceneManager/charaList/charaListParent/CharaListCell(Clone)/charaListButton"));
 		Assert.Contains("LibrarySceneManager/charaNameText \"おそ松\"", run.Screen());
 		library.TouchVoiceButton(0);
 		Assert.Equal(1, VoicesPlayed());
@@ -126,13 +127,14 @@ public class LibraryTests
 		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
 		Assert.Contains("CharaListCell(Clone)/charaListButton (button, off)", run.Screen());
 		// neither the cell nor its button opens it
-		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)"));
-		Assert.True(run.Tap("LibrarySceneManager/charaListParent/CharaListCell(Clone)/charaListButton"));
+		Assert.True(run.Tap("LibrarySceneManager/charaList/charaListParent/CharaListCell(Clone)"));
+		Assert.True(run.Tap("LibrarySceneManager/charaList/charaListParent/CharaListCell(Clone)/charaListButton"));
 		Assert.False(library.charaView.activeSelf);
 		Assert.True(library.charaList.activeSelf);
 
 		run.Tap("LibrarySceneManager/charaList/ButtonBack");
 		run.Tap("LibrarySceneManager/Header/listChangeButton");
+		Assert.DoesNotContain("CharaListCell", run.Screen());
 		run.Tap("LibrarySceneManager/seriesListParent/SeriesPanel(Clone)/seriesImage");
 		run.Wait(1);
 		Assert.True(run.Tap("LibrarySceneManager/StoryButtonMenu/StoryButtons/Story02"));

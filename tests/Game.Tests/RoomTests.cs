@@ -169,6 +169,7 @@ public class RoomTests
 		using var run = new GameRun(serverData: SixOwned()).ThroughTitle();
 		var gd = GlobalData.Get();
 		OpenRoom(run, 0);
+		Assert.Null(GameHost.Find("RoomSceneManager/CopyRightImage"));
 		Assert.True(run.Tap("RoomSceneManager/mUICamera"));
 		run.Wait(1);
 		Assert.Single(Directory.GetFiles(run.DataDir, "ScreenShot_*.png"));
@@ -211,6 +212,12 @@ public class RoomTests
 		Assert.Equal((int)TeamSceneManager.Sort.Level, gd.sort_id);
 		Assert.Equal(new[] { (int)CharaRareFilterValue.THREE }, gd.rare_filter_values);
 		Assert.Equal(new[] { "チョロ松" }, Shown(Resume + "cellParent"));
+		// "all" checks every choice again
+		run.Tap(Resume + "sortChangeBtn");
+		Assert.True(run.Tap(Filter + "allCheckButton"));
+		run.Tap(Filter + "image_ok_btn");
+		run.Wait(1);
+		Assert.Equal(6, Shown(Resume + "cellParent").Length);
 
 		Assert.True(run.Tap(Resume + "buttonCancel"));
 		run.Wait(1);
