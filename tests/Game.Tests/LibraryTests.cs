@@ -53,6 +53,10 @@ public class LibraryTests
 		run.Tap("ModalCanvas/ModalStory/buttonOk");
 		run.Wait(1);
 		Assert.Null(GameHost.Find("ModalCanvas/ModalStory"));
+		// the series' background is the last of the battle backgrounds: the next is the first
+		Assert.True(run.Tap("LibrarySceneManager/seriesView/ButtonBGImgChange"));
+		run.Wait(1);
+		Assert.Contains("seriesView/backImage [battle_bg_01]", run.Screen());
 
 		Assert.True(run.Tap("LibrarySceneManager/seriesView/ButtonBack"));
 		Assert.False(library.seriesView.gameObject.activeSelf);
