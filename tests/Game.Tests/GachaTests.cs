@@ -75,6 +75,12 @@ public class GachaTests
 		run.Tap(Page + "singleButton");
 		Assert.True(run.Until(() => Text(Scene + "statusWindow/charaName") == "一松", 10));
 		Assert.Equal("exec=1&gacha_id=1&store_coin=50", run.Server.LastBody["gacha/play_rare"]);
+		// the answers' funds after each play: a replay is refused
+		Assert.Equal((0u, 0L), (GlobalData.Get().money, GlobalData.Get().getStoreCoin()));
+		TapThrough(run);
+		run.Tap(Scene + "replayButton");
+		Assert.NotNull(run.WaitFor("ModalCanvas/ModalStoreCoinShop", 5));
+		Assert.Single(run.Server.Requests, "gacha/play_rare");
 		Assert.Empty(Engine.Exceptions);
 	}
 
