@@ -132,6 +132,7 @@ public sealed class GameHost : IDisposable
 	{
 		("ModalAgreement", "close"), ("RoomSceneManager", "mMovieButtonObj"), ("RoomSceneManager", "CopyRightImage"), ("ModalStageSelectSecond", "itemChecks"), ("DispatchResultSceneManager", "mEndEffect"),
 		("GachaSceneManager", "gachaEndButton"), ("GachaSceneManager", "replayButton"), ("GachaSceneManager", "afterMultiPlayUI"), ("GachaStatus", "newIcon"), ("SpecialLoginBonusCell", "stamp"),
+		("GachaSceneManager", "CopyRightImage"),
 	};
 
 	/// <summary>(class, prefab name) whose component the blank prefab holds from load, where the code looks through its children before it asks for the component.</summary>
@@ -308,6 +309,8 @@ public sealed class GameHost : IDisposable
 		[("LibrarySceneManager", "listChangeButton")] = "Header/listChangeButton",
 		[("LibrarySceneManager", "mConditionViewWindow")] = "ImageConditionWindow",
 		[("LibrarySceneManager", "charaListParent")] = "charaList/charaListParent",
+		[("LibrarySceneManager", "charaGroupListParent")] = "charaGroupList/charaGroupListParent",
+		[("LibrarySceneManager", "seriesListParent")] = "seriesList/seriesListParent",
 		[("GachaUIList", "uiParent")] = "scroll/Content",
 		[("Debug_MiniGame", "trans_contents_root_")] = "object_series_select_/trans_contents_root_",
 		[("Debug_MiniGameLoginDays", "slider_")] = "slider_login_days_", [("Debug_MiniGameLoginDays", "text_")] = "slider_login_days_/text_",

@@ -54,7 +54,7 @@ public class GachaTests
 		Assert.Equal("10,000", Text(Page + "multiButton"));
 		Assert.False(GlobalData.Get().UnitOpenFlag(2, 0));
 		// what a play shows stays hidden before it
-		Assert.Null(GameHost.Find(Scene + "gachaEndButton") ?? GameHost.Find(Scene + "replayButton") ?? GameHost.Find(Scene + "afterMultiPlayUI") ?? GameHost.Find(Scene + "statusWindow/newIcon"));
+		Assert.Null(GameHost.Find(Scene + "gachaEndButton") ?? GameHost.Find(Scene + "replayButton") ?? GameHost.Find(Scene + "afterMultiPlayUI") ?? GameHost.Find(Scene + "statusWindow/newIcon") ?? GameHost.Find(Scene + "CopyRightImage"));
 
 		run.Tap(Page + "singleButton");
 		Assert.True(run.Until(() => Text(Scene + "statusWindow/charaName") == "チョロ松", 10));

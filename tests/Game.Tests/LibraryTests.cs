@@ -33,9 +33,10 @@ public class LibraryTests
 		Assert.False(library.mConditionViewWindow.activeSelf);
 		Assert.True(run.Tap("LibrarySceneManager/Header/listChangeButton"));
 		Assert.True(library.seriesList.activeSelf);
+		Assert.DoesNotContain("CharaGroupCell", run.Screen());
 		// three series in the master data; the one whose first character is not shown is left out
 		Assert.Equal(2, library.seriesListParent.GetComponentsInChildren<SeriesPanel>().Length);
-		Assert.True(run.Tap("LibrarySceneManager/seriesListParent/SeriesPanel(Clone)/seriesImage"));
+		Assert.True(run.Tap("LibrarySceneManager/seriesList/seriesListParent/SeriesPanel(Clone)/seriesImage"));
 		run.Wait(1);
 		var screen = run.Screen();
 		Assert.Contains("seriesView/backImage [battle_bg_series_bg_03]", screen);
@@ -64,7 +65,9 @@ public class LibraryTests
 		Assert.DoesNotContain("StoryButtonMenu", run.Screen());
 
 		run.Tap("LibrarySceneManager/Header/listChangeButton");
-		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
+		Assert.DoesNotContain("SeriesPanel", run.Screen());
+		Assert.True(run.Tap("LibrarySceneManager/charaGroupList/charaGroupListParent/CharaGroupCell(Clone)"));
+		Assert.DoesNotContain("CharaGroupCell", run.Screen());
 		Assert.True(run.Tap("LibrarySceneManager/charaList/charaListParent/CharaListCell(Clone)/charaListButton"));
 		Assert.Contains("LibrarySceneManager/charaNameText \"おそ松\"", run.Screen());
 		library.TouchVoiceButton(0);
@@ -128,7 +131,7 @@ public class LibraryTests
 		File.WriteAllText(Path.Combine(data, "master/Unit.json"), master.ToJsonString());
 		var (run, library) = Library(data);
 		using var _ = run;
-		Assert.True(run.Tap("LibrarySceneManager/charaGroupListParent/CharaGroupCell(Clone)"));
+		Assert.True(run.Tap("LibrarySceneManager/charaGroupList/charaGroupListParent/CharaGroupCell(Clone)"));
 		Assert.Contains("CharaListCell(Clone)/charaListButton (button, off)", run.Screen());
 		// neither the cell nor its button opens it
 		Assert.True(run.Tap("LibrarySceneManager/charaList/charaListParent/CharaListCell(Clone)"));
@@ -139,7 +142,7 @@ public class LibraryTests
 		run.Tap("LibrarySceneManager/charaList/ButtonBack");
 		run.Tap("LibrarySceneManager/Header/listChangeButton");
 		Assert.DoesNotContain("CharaListCell", run.Screen());
-		run.Tap("LibrarySceneManager/seriesListParent/SeriesPanel(Clone)/seriesImage");
+		run.Tap("LibrarySceneManager/seriesList/seriesListParent/SeriesPanel(Clone)/seriesImage");
 		run.Wait(1);
 		Assert.True(run.Tap("LibrarySceneManager/StoryButtonMenu/StoryButtons/Story02"));
 		run.Wait(1);
