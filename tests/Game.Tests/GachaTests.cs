@@ -156,6 +156,26 @@ public class GachaTests
 	}
 
 	[Fact]
+	public void ATenPlayWithAnItemFirstStillRevealsEveryUnitAfterIt()
+	{
+		var data = GameRun.CopyServerData();
+		var coin = Path.Combine(data, "user", "coin.json");
+		File.WriteAllText(coin, File.ReadAllText(coin).Replace("\"store_coin_free\":50", "\"store_coin_free\":500"));
+		File.WriteAllText(Path.Combine(data, "gacha", "play_rare.json"), "[{\"item_category\":1001,\"amount\":1}" + string.Concat(Enumerable.Repeat(",{\"item_category\":100001,\"over_limit\":1}", 9)) + "]");
+		using var run = new GameRun(serverData: data).ThroughTitle();
+		EnterGacha(run);
+		Category(run, "Rare");
+		run.Tap(Page + "multiButton");
+		Assert.True(run.Until(() => GameHost.Find(Scene + "gachaEndButton") != null, 10));
+		// the item is no unit; each of the nine draws of unit 0 after it is an overlap
+		Assert.Equal(9, TapThrough(run));
+		run.Tap(Scene + "afterMultiPlayUI/resultButton");
+		var screen = run.Screen();
+		Assert.Equal(10, Enumerable.Range(0, 10).Count(i => screen.Contains(Scene + "MultiGachaResult/cell" + i + "/button (button)")));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheDetailModalListsTheGachasUnitsFromTheServer()
 	{
 		using var run = new GameRun().ThroughTitle();

@@ -970,6 +970,8 @@ public class GachaSceneManager : MonoBehaviour {
 					unitList.Add(item_category - CATEGORY_V_UNIT - 1);
 				else if(item_category > CATEGORY_UNIT)
 					unitList.Add(item_category - CATEGORY_UNIT - 1);
+				else
+					unitList.Add(-1);
 
 				if(json[index].HasField("amount"))
 					amountList.Add(int.Parse(json[index].GetField("amount").ToString()));
