@@ -84,6 +84,7 @@ public class AssetManager : MonoBehaviour
 		{
 			// 某かの理由で2回目が呼ばれることがあった場合.
 			Destroy(gameObject);
+			return;
 		}
 		instance = this;
 		mPlatform = GetPlatform();
@@ -227,7 +228,10 @@ public class AssetManager : MonoBehaviour
 
 		var bundle = BundleLoadFromCacheSync(iBundleName);
 
-		mTemporaryAssetBundles.Add(iBundleName, bundle);
+		if (bundle != null)
+		{
+			mTemporaryAssetBundles.Add(iBundleName, bundle);
+		}
 		return bundle;
 	}
 
@@ -534,7 +538,10 @@ public class AssetManager : MonoBehaviour
 	{
 		if (loadingAssetBundleCreateRequest != null && loadingAssetBundleCreateRequest.isDone)
 		{
-			loadingAssetBundleCreateRequest.assetBundle.Unload(true);
+			if (loadingAssetBundleCreateRequest.assetBundle != null)
+			{
+				loadingAssetBundleCreateRequest.assetBundle.Unload(true);
+			}
 			loadingAssetBundleCreateRequest = null;
 		}
 	}
@@ -746,7 +753,7 @@ public class AssetManager : MonoBehaviour
 	void OnDisable()
 	{
 		Debug.Log("Unloading Bundles");
-		if (instance == null) return;
+		if (instance == null || mBundles == null) return;
 		
 		// アンロードできずにDictionaryに停留しているアセットの解放
 		foreach (var bundle in this.mBundles)
