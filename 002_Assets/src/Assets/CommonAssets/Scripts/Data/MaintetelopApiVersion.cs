@@ -158,7 +158,8 @@ public class MaintetelopApiVersion
 		if (!AssetManager.instance)
 			return;
 
-		AssetBundleLoad.Instance.StopAllCoroutines();
+		if (AssetBundleLoad.Instance)
+			AssetBundleLoad.Instance.StopAllCoroutines();
 		AssetManager.instance.StopAllCoroutines();
 
 		if (AssetBundleLoad.loadAllAsset)
