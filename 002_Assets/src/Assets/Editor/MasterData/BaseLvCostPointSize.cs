@@ -82,7 +82,7 @@ public class BaseLvCostPointSize : IMasterData {
 		data.level = int.Parse(j.GetField("level").ToString());
 		data.next_exp = int.Parse(j.GetField("next_exp").ToString());
 		data.cost_point_size_init = int.Parse(j.GetField("cost_point_size_init").ToString());
-		data.cost_point_size_levelup = int.Parse(j.GetField("cost_point_size_levelup").ToString());
+		data.cost_point_size_levelup = float.Parse(j.GetField("cost_point_size_levelup").ToString(), System.Globalization.CultureInfo.InvariantCulture);
 		return data;
 	}	
 	public static Data Get(int id){
