@@ -144,9 +144,10 @@ public class SentPresentList
 
     public void SentAllPresent()
     {
-		for( int i = mSentPresentDataList.Count-1 ; i >=0 ; i--  )
+		List<int> keys = new List<int>(mSentPresentDataList.Keys);
+		for( int i = keys.Count-1 ; i >=0 ; i--  )
         {
-            SentPresent(i, false);
+            SentPresent(keys[i], false);
         }
     }
     
