@@ -556,13 +556,17 @@ public class DebugScene : MonoBehaviour
 	{
 		for (int i = 0; i < StoryData.Length; i++)
 		{
-			if (GlobalData.Get().story_open_flag.ContainsKey(StoryData.GetData(i).id)){
+			var story = StoryData.GetData(i);
+			if (!GlobalData.Get().story_open_flag.ContainsKey(story.id)){
 				continue;
 			}
-			GlobalData.Get().story_open_flag[i] = 0;
-			if (mStoryStageId < getChapter().stage_clear_counter.Count)
+			GlobalData.Get().story_open_flag[story.id] = 0;
+			GlobalData.Chapter storyChapter = GlobalData.Get().event_stage_data.ContainsKey(story.event_id - 1)
+				? GlobalData.Get().event_stage_data[story.event_id - 1]
+				: GlobalData.Get().chapter_data[story.chapter_id];
+			if (story.stage_id < storyChapter.stage_clear_counter.Count)
 			{
-				getChapter().stage_clear_counter[i] = 0;
+				storyChapter.stage_clear_counter[story.stage_id] = 0;
 			}
 		}
 	}
