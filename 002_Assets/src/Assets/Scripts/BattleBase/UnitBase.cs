@@ -100,7 +100,7 @@ public class UnitBase : MonoBehaviour
 
     public bool IsAttackTarget
     {
-        get { return (activeFlag || (STATE_KNOCK_BACK == state)); }
+        get { return (activeFlag || ((STATE_KNOCK_BACK == state) && (0f < hp))); }
     }
 
     public bool IsDamaged
