@@ -109,7 +109,7 @@ public class RoomBackImageData : IMasterData
 
         d.show_flg = int.Parse(j.GetField("show_flg").ToString());
 
-        d.name = j.GetField("name").ToString();
+        d.name = j.GetField("name").ToString().Replace("\"", string.Empty);
 
         d.start_date = Util.JSONObjectToDateTime(j.GetField("start_date"));
 
