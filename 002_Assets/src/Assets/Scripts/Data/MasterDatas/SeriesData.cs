@@ -120,7 +120,7 @@ public class SeriesData : IMasterData
         d.id = int.Parse(j.GetField("id").ToString()) - 1;
 
         string charaStr = j.GetField("charas").ToString().Replace("\\", string.Empty);
-        d.seriesUnits = charaStr.Substring(1, charaStr.Length - 1);
+        d.seriesUnits = charaStr.Substring(1, charaStr.Length - 2);
 
         d.seriesBGImageName = j.GetField("bg_img_name").ToString().ToString().Replace("\"", string.Empty);
         d.bgmID = int.Parse(j.GetField("bgm_id").ToString());
