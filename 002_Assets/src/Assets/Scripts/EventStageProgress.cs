@@ -65,7 +65,7 @@ public class EventStageProgress : IMasterData
 		{
 			Data	dat	= ParseJsonToData (json [i]);
 			
-			mList.Add (dat);
+			sInstance.mList.Add (dat);
 		}
 	}	
 
