@@ -302,6 +302,8 @@ public class GachaData
             Data data = ParseJsonToData(json[i]);
             mGachaData.Add(data.id, data);
         }
+
+        Load(json);
     }
 
 	/// <summary>
