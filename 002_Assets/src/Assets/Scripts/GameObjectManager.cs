@@ -21,7 +21,8 @@ public class GameObjectManager : SingletonMonoBehaviour<GameObjectManager> {
 		GameObject ret_go = AssetManager.instance.GetAssetFromBundle<GameObject>(path);
 		if(ret_go == null)
 			ret_go = Resources.Load(path) as GameObject;
-		loadGOList.Add(path, ret_go);
+		if (ret_go != null)
+			loadGOList.Add(path, ret_go);
 		return ret_go;
 	}
 
