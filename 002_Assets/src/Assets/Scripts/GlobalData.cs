@@ -284,6 +284,14 @@ public class GlobalData
 				f.SetValue(o, Value(v, t));
 			} else if (cur is IDictionary) {
 				for (int k = 0; k < v.keys.Count; k++) ((IDictionary)cur)[int.Parse(v.keys[k])] = Value(v.list[k], t.GetGenericArguments()[1]);
+			} else if (cur is IList<int>) {
+				Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				IList l = t.IsArray ? Array.CreateInstance(e, v.list.Count) : (IList)cur;
+				if (!t.IsArray) l.Clear();
+				for (int k = 0; k < v.list.Count; k++) {
+					if (t.IsArray) l[k] = Value(v.list[k], e); else l.Add(Value(v.list[k], e));
+				}
+				f.SetValue(o, l);
 			} else if (cur != null && t.IsClass) {
 				SetFields(cur, v);
 			}
