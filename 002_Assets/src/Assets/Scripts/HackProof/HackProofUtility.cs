@@ -13,7 +13,8 @@ public abstract class HackProof
         private const string DEFAULT_TAG = "Default";
 
         private static Dictionary<string, Manager> sManagerDictionary;
-        private LinkedList<HackProof> mList;
+        private LinkedList<WeakReference> mList;
+        private HackProof mSeed;
         private int mHash;
 
         public static Manager GetInstance(string iTag = DEFAULT_TAG)
@@ -36,34 +37,53 @@ public abstract class HackProof
 
         public void Register(HackProof iValue, bool iUpdateHash = true)
         {
-            mList.AddLast(iValue);
-
-            if (iUpdateHash)
+            lock (mList)
             {
-                UpdateHash();
+                mList.AddLast(new WeakReference(iValue, true));
+
+                if (iUpdateHash)
+                {
+                    UpdateHash();
+                }
             }
         }
 
         public void Unregister(HackProof iValue)
         {
-            mList.Remove(iValue);
-            UpdateHash();
+            lock (mList)
+            {
+                for (var node = mList.First; node != null; node = node.Next)
+                {
+                    if (node.Value.Target == iValue)
+                    {
+                        mList.Remove(node);
+                        break;
+                    }
+                }
+                UpdateHash();
+            }
         }
 
         public void UpdateHash()
         {
-            mHash = this.ComputeHash();
+            lock (mList)
+            {
+                mHash = this.ComputeHash();
+            }
         }
 
         public bool Validate()
         {
-            return (mHash == this.ComputeHash());
+            lock (mList)
+            {
+                return (mHash == this.ComputeHash());
+            }
         }
 
         private void Initialize(string iTag)
         {
-            mList = new LinkedList<HackProof>();
-            new HackProofInt(UnityEngine.Random.Range(1073741823, int.MaxValue), iTag);
+            mList = new LinkedList<WeakReference>();
+            mSeed = new HackProofInt(UnityEngine.Random.Range(1073741823, int.MaxValue), iTag);
 
             mHash = 0;
         }
@@ -72,8 +92,14 @@ public abstract class HackProof
         {
             int hash = 65599;
 
-            foreach (HackProof hackProof in mList)
+            foreach (WeakReference reference in mList)
             {
+                HackProof hackProof = reference.Target as HackProof;
+                if (hackProof == null)
+                {
+                    continue;
+                }
+
                 foreach (byte c in hackProof.GetBytes())
                 {
                     hash = c + (hash << 6) + (hash << 16) - hash;
