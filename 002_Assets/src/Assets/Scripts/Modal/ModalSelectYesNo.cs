@@ -46,6 +46,9 @@ public class ModalSelectYesNo : ModalBase
 
 	public void TouchYes()
 	{
+		if (closeAnimationNow) {
+			return;
+		}
 		SingletonMonoBehaviour<SoundManager>.Instance.playSe(SoundManager.SE.BUTTON_OK);
 		if (yesAct != null) {
 			yesAct();
