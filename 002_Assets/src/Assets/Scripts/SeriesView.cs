@@ -223,6 +223,8 @@ public class SeriesView : MonoBehaviour {
 			StartCoroutine(DelayMethod(2f, () => {
 				mTouchAttack = false;
 			}));
+		} else {
+			mTouchAttack = false;
 		}
 	}
 
