@@ -438,7 +438,10 @@ public class MapMovieButtonManager : MonoBehaviour {
     void PlayerPickupUpdate() {
         if ( mWait.checkWaitTime() ) {
             // タップ無効化.
-            mMovieButton.GetComponentInChildren<UnityEngine.UI.Button>().interactable = false;
+            UnityEngine.UI.Button button = mMovieButton.GetComponentInChildren<UnityEngine.UI.Button>();
+            if ( button != null ) {
+                button.interactable = false;
+            }
 
             mUnit.SetState(1);
             if ( !mbOpenModal ) {
