@@ -136,7 +136,7 @@ public class AttackCorrectionData : IMasterData {
 		}
 		string lLocalData = AssetManager.LoadLocalMasterData(FILE_NAME);
 		JSONObject lJsonStrings = new JSONObject(lLocalData);
-
+		mList.Clear();
 		int lCount = lJsonStrings.Count();
 		for (int i = 0; i < lCount; i++){
 			Data lData = this.ParseJsonToData(lJsonStrings[i]);
