@@ -151,6 +151,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 		headers.Add("nonce", nonce);
 		
 		www = new WWW(url, null, headers);
+		WWW request = www;
 		yield return www;
 		
 		while(www != null && !www.isDone) {
@@ -162,7 +163,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 			yield return null;
 		}
 
-		if(www == null) yield break;
+		if(www == null || www != request) yield break;
 
 		Result();
 	}
@@ -174,7 +175,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 			form.AddField(pair.Key, pair.Value);
 			log += pair.Key+":"+pair.Value+", ";
 		}
-		Debug.Log("WWW PostData : "+log.Remove(log.Length-2));
+		Debug.Log("WWW PostData : "+(log.Length >= 2 ? log.Remove(log.Length-2) : log));
 		//headers
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("User-id", GlobalData.Get().user_id);
@@ -188,6 +189,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 		}
 
 		www = new WWW(url, form.data, headers);
+		WWW request = www;
 		
 		yield return www;
 		
@@ -201,7 +203,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 		}
 
 
-		if(www == null) yield break;
+		if(www == null || www != request) yield break;
 
 		Result();
 	}
@@ -244,7 +246,7 @@ public class APIConnector : SingletonMonoBehaviour<APIConnector>
 				GlobalData.Get().APIUpdateUserData( udata_update_json );
 				
 				if(success[0] != null){
-					success[0]( api_result_json.ToString() );
+					success[0]( api_result_json != null ? api_result_json.ToString() : www.text );
 				}
 			}
 			else
