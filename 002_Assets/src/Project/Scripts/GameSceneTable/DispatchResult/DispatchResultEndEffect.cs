@@ -51,10 +51,7 @@ public class DispatchResultEndEffect : MonoBehaviour
 	public float EffectStart()
 	{
 		var data = DispatchResultData.Get();
-		if (data.IsGreat() || data.IsWorst())
-		{
-			isWord3 = true;
-		}
+		isWord3 = data.IsGreat() || data.IsWorst();
 		Init();
 		
 		// スプライトを設定
