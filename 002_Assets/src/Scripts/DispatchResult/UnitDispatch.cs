@@ -49,7 +49,7 @@ public class UnitDispatch : UnitBaseSimple
 	protected override void UpdateAnimation()
 	{
 		// ノックバック: 歩く向きと逆へ飛ばされ、止まったら待機
-		if (state == (int)StageDispatchCS.DISP_ANIM_ID.DISPATCH_SUCCESS) {
+		if (state == (int)StageDispatchCS.DISP_ANIM_ID.DISPATCH_SUCCESS || state == (int)StageDispatchCS.DISP_ANIM_ID.DISPATCH_FAILURE) {
 			Move(-unitData.weight / KNOCK_BACK_TIME);
 			mKnockBackTimer += Time.deltaTime;
 			if (KNOCK_BACK_TIME <= mKnockBackTimer) {
