@@ -214,6 +214,7 @@ public class RoomMovieButtonManager : MonoBehaviour
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.FAILED_PLAYING:
 			{
 				Debug.Log("FailedPlaying");
+				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
 				
 				mbPlayEnd = true;
 				
@@ -236,6 +237,7 @@ public class RoomMovieButtonManager : MonoBehaviour
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.NOT_PREPARED:
 			{
 				mbPlayEnd = true;
+				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
 
                 //GameAnalytics
                 if (GlobalData.Get().gaObj != null) { GlobalData.Get().gaObj.LogEvent("RoomMovieAd", "NotPrepared", "GetOden", 1); }
