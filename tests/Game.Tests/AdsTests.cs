@@ -61,6 +61,8 @@ public class AdsTests
 		Assert.NotNull(run.WaitFor("ModalMessage/messageText", 10));
 		Assert.Equal("エラー", Text("ModalCanvas/ModalMessage/titleText"));
 		Assert.Equal("動画を再生できませんでした", Text("ModalCanvas/ModalMessage/messageText"));
+		// the music stopped for the movie plays again
+		Assert.True(SingletonMonoBehaviour<SoundManager>.Instance.bgmAudioSource.isPlaying);
 		run.Wait(2);
 		Assert.DoesNotContain("movie/reward", run.Server.Requests);
 		Assert.Equal((50u, 0), (GlobalData.Get().store_coin_2, GlobalData.Get().movie_reward_user_count));
