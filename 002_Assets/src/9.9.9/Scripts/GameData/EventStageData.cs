@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// イベントステージ情報 (StageDataと同じ形 + event_id)
@@ -60,7 +61,7 @@ public class EventStageData
 			StageData.EnemyData enemyData = new StageData.EnemyData();
 			enemyData.enemy_id = new HackProofInt(int.Parse(j.GetField("enemy_id_" + i).ToString()) - 1, HACKPROOF_KEY, false);
 			enemyData.enemy_lv = new HackProofInt(int.Parse(j.GetField("enemy_lv_" + i).ToString()), HACKPROOF_KEY, false);
-			enemyData.delay_time = new HackProofFloat(float.Parse(j.GetField("delay_time_" + i).ToString()), HACKPROOF_KEY, false);
+			enemyData.delay_time = new HackProofFloat(float.Parse(j.GetField("delay_time_" + i).ToString(), CultureInfo.InvariantCulture), HACKPROOF_KEY, false);
 			d.enemyData.Add(enemyData);
 		}
 		return d;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// イベントステージマップ (StageMapDataと同じ形 + event_id)
@@ -60,12 +61,12 @@ public class EventStageMapData
 			stage_id = int.Parse(j.GetField("stage_id").ToString()) - 1,
 			stage_cost = new HackProofInt(int.Parse(j.GetField("stage_cost").ToString()), HACKPROOF_KEY, false),
 			stage_name = j.GetField("stage_name").ToString().Replace("\"", string.Empty),
-			pos_x = float.Parse(j.GetField("pos_x").ToString()),
-			pos_y = float.Parse(j.GetField("pos_y").ToString()),
+			pos_x = float.Parse(j.GetField("pos_x").ToString(), CultureInfo.InvariantCulture),
+			pos_y = float.Parse(j.GetField("pos_y").ToString(), CultureInfo.InvariantCulture),
 			info = j.GetField("info").ToString().Replace("\"", string.Empty),
-			gold_medal_time = float.Parse(j.GetField("gold_medal_time").ToString()),
-			silver_medal_time = float.Parse(j.GetField("silver_medal_time").ToString()),
-			bronze_medal_time = float.Parse(j.GetField("bronze_medal_time").ToString()),
+			gold_medal_time = float.Parse(j.GetField("gold_medal_time").ToString(), CultureInfo.InvariantCulture),
+			silver_medal_time = float.Parse(j.GetField("silver_medal_time").ToString(), CultureInfo.InvariantCulture),
+			bronze_medal_time = float.Parse(j.GetField("bronze_medal_time").ToString(), CultureInfo.InvariantCulture),
 			gold_medal_bonus = int.Parse(j.GetField("gold_medal_bonus").ToString()),
 			silver_medal_bonus = int.Parse(j.GetField("silver_medal_bonus").ToString()),
 			bronze_medal_bonus = int.Parse(j.GetField("bronze_medal_bonus").ToString()),

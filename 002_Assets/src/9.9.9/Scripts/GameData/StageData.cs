@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// ステージ情報の読み込み
@@ -163,7 +164,7 @@ public class StageData : IMasterData
 			StageData.EnemyData enemyData = new StageData.EnemyData();
 			enemyData.enemy_id = new HackProofInt(int.Parse(j.GetField(_enemyIDFieldName).ToString())-1, StageData.HACKPROOF_KEY, false);
 			enemyData.enemy_lv = new HackProofInt(int.Parse(j.GetField(_enemyLvFieldName).ToString()), StageData.HACKPROOF_KEY, false);
-			enemyData.delay_time = new HackProofFloat(float.Parse(j.GetField(_delayFieldName).ToString()), StageData.HACKPROOF_KEY, false);
+			enemyData.delay_time = new HackProofFloat(float.Parse(j.GetField(_delayFieldName).ToString(), CultureInfo.InvariantCulture), StageData.HACKPROOF_KEY, false);
 			d.enemyData.Add(enemyData);
 		}
 

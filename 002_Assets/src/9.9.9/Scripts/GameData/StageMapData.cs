@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// ステージマップの読み込み
@@ -146,13 +147,13 @@ public class StageMapData : IMasterData
 										stage_cost 			  = new HackProofInt(int.Parse(j.GetField("stage_cost").ToString()), StageMapData.HACKPROOF_KEY, false),
 
 										stage_name	   		  = j.GetField("stage_name").ToString().Replace("\"", string.Empty),
-										pos_x		   		  = float.Parse(j.GetField("pos_x").ToString()),
-										pos_y 				  = float.Parse(j.GetField("pos_y").ToString()),
+										pos_x		   		  = float.Parse(j.GetField("pos_x").ToString(), CultureInfo.InvariantCulture),
+										pos_y 				  = float.Parse(j.GetField("pos_y").ToString(), CultureInfo.InvariantCulture),
 										info                  = j.GetField("info").ToString().Replace("\"", string.Empty),
 
-										gold_medal_time		  = float.Parse(j.GetField("gold_medal_time").ToString()),
-										silver_medal_time	  = float.Parse(j.GetField("silver_medal_time").ToString()),
-										bronze_medal_time	  = float.Parse(j.GetField("bronze_medal_time").ToString()),
+										gold_medal_time		  = float.Parse(j.GetField("gold_medal_time").ToString(), CultureInfo.InvariantCulture),
+										silver_medal_time	  = float.Parse(j.GetField("silver_medal_time").ToString(), CultureInfo.InvariantCulture),
+										bronze_medal_time	  = float.Parse(j.GetField("bronze_medal_time").ToString(), CultureInfo.InvariantCulture),
 
 										gold_medal_bonus	  = int.Parse(j.GetField("gold_medal_bonus").ToString()),
 										silver_medal_bonus	  = int.Parse(j.GetField("silver_medal_bonus").ToString()),

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using System.Globalization;
 
 public class SeriesData : IMasterData
 {
@@ -33,8 +34,8 @@ public class SeriesData : IMasterData
                 ju.unit_id = int.Parse(jsonArray[i].GetField("unit_id").ToString()) - 1;
                 ju.kind = int.Parse(jsonArray[i].GetField("kind").ToString()) - 1;
                 JSONObject jsonPosV2 = new JSONObject(jsonArray[i].GetField("pos").ToString().Replace("\"", string.Empty));
-                float x = float.Parse(jsonPosV2[0].ToString());
-				float y = float.Parse(jsonPosV2[1].ToString());
+                float x = float.Parse(jsonPosV2[0].ToString(), CultureInfo.InvariantCulture);
+				float y = float.Parse(jsonPosV2[1].ToString(), CultureInfo.InvariantCulture);
                 ju.pos = new Vector2(x, y);
                 uArray[i] = ju;
             }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 public class AbilityData : IMasterData {
 	public const string FILE_NAME = "Ability";
 	public struct Data {
@@ -71,7 +72,7 @@ public class AbilityData : IMasterData {
 			ability_type = int.Parse(j.GetField("ability_type").ToString()),
 			ability_name = j.GetField("ability_name").ToString().ToString().Replace("\"",string.Empty).Replace("\\",string.Empty),
 			ability_description = j.GetField("ability_description").ToString().ToString().Replace("\"",string.Empty).Replace("\\/","/").Replace("\\n","\n"),
-			ability_rate = float.Parse(j.GetField("ability_rate").ToString()),
+			ability_rate = float.Parse(j.GetField("ability_rate").ToString(), CultureInfo.InvariantCulture),
 			ability_icon_image = int.Parse(j.GetField("ability_icon_image").ToString()),
 		};
 		return ret_value;

@@ -6,6 +6,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// 攻撃補正
@@ -154,7 +155,7 @@ public class AttackCorrectionData : IMasterData {
 			id = int.Parse(j.GetField("id").ToString()),
 			attack_type = int.Parse(j.GetField("attack_type").ToString()),
 			move_type = int.Parse(j.GetField("move_type").ToString()),
-			rate = float.Parse(j.GetField("rate").ToString())              
+			rate = float.Parse(j.GetField("rate").ToString(), CultureInfo.InvariantCulture)              
 		};
 		return ret_value;
 	}
