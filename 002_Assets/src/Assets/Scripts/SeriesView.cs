@@ -135,7 +135,7 @@ public class SeriesView : MonoBehaviour {
 		// 音.
 		SoundManager.Instance.playSe(SoundManager.SE.BUTTON_CANCEL);
 		// ライブラリのBGMに戻す.
-		SoundManager.Instance.playBgm(2, 0.0f);
+		SoundManager.Instance.playBgm(SoundManager.BGM.MAIN, 0.0f);
 		Resources.UnloadUnusedAssets();
 
 		var obj = GameObject.Find("StoryButtonMenu");

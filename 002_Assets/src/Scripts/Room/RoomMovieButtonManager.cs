@@ -208,13 +208,13 @@ public class RoomMovieButtonManager : MonoBehaviour
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.FINISHED_PLAYING:
 			Debug.Log("FinishedPlaying");
 			AddRareOden();
-			SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+			SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
 			break;
 			
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.FAILED_PLAYING:
 			{
 				Debug.Log("FailedPlaying");
-				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
 				
 				mbPlayEnd = true;
 				
@@ -237,7 +237,7 @@ public class RoomMovieButtonManager : MonoBehaviour
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.NOT_PREPARED:
 			{
 				mbPlayEnd = true;
-				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+				SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
 
                 //GameAnalytics
                 if (GlobalData.Get().gaObj != null) { GlobalData.Get().gaObj.LogEvent("RoomMovieAd", "NotPrepared", "GetOden", 1); }

@@ -211,11 +211,11 @@ public class MapMovieButtonManager : MonoBehaviour {
                 AddStoreCoin();
 
                 // BGMを再開.
-                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.FAILED_PLAYING:
                 Debug.Log("FailedPlaying");
-                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
                 {
                     GameStrings gm = GameStrings.GetInstance();
                     ModalMessage.Open(gm.GetString("ERROR_DEFAULT_TITLE"), gm.GetString("DEBUG_MOVIE_AD_FAIL_TITLE"));
@@ -236,7 +236,7 @@ public class MapMovieButtonManager : MonoBehaviour {
                 break;
             case AdfurikunMovieRewardUtility.ADF_MovieStatus.NOT_PLAYING:
                 // 再生してません.
-                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(2, 0);
+                SingletonMonoBehaviour<SoundManager>.Instance.playBgm(SoundManager.BGM.MAIN, 0);
 
                 if (GlobalData.Get().gaObj != null)
                 {
