@@ -338,9 +338,9 @@ public class DebugScene : MonoBehaviour
 	/// </summary>
 	public void EnemyPlus()
 	{
-		int sss = Int32.Parse (EnemyPlusField.text);
-		if (sss > 0) {
-			GlobalData.Get ().debugEnemyPlus = sss;
+		int enemyPlus = Int32.Parse (EnemyPlusField.text);
+		if (enemyPlus > 0) {
+			GlobalData.Get ().debugEnemyPlus = enemyPlus;
 		}
 
 		//　表示を更新
@@ -678,19 +678,19 @@ public class DebugScene : MonoBehaviour
       EventID.text = mStoryEventId.ToString();
       StoryText.text = targetStory.text;
       EventStoryID.text = targetStory.id.ToString();
-      bool sss = GlobalData.Get().story_open_flag[targetStory.id] == 1;
-      LoadedEventStory.text = sss.ToString().ToUpper();
+      bool isLoaded = GlobalData.Get().story_open_flag[targetStory.id] == 1;
+      LoadedEventStory.text = isLoaded.ToString().ToUpper();
       
       var targetChapter = getChapter();
 
-      int jjj = 0;
+      int clearCount = 0;
 		if (mStoryStageId < getChapter().stage_clear_counter.Count) {
-			jjj = getChapter().stage_clear_counter[mStoryStageId];
+			clearCount = getChapter().stage_clear_counter[mStoryStageId];
 		}
 
-      bool ttt = GlobalData.Get().story_open_flag[targetStory.id] == 1 ||
-                 jjj > 0;
-      StoryOpened.text = ttt.ToString().ToUpper();
+      bool isOpened = GlobalData.Get().story_open_flag[targetStory.id] == 1 ||
+                 clearCount > 0;
+      StoryOpened.text = isOpened.ToString().ToUpper();
    }
 
    private void updateStoryParameter()
@@ -710,20 +710,20 @@ public class DebugScene : MonoBehaviour
 
       StoryText.text = targetStory.text;
       EventStoryID.text = targetStory.id.ToString();
-      bool sss = GlobalData.Get().story_open_flag[targetStory.id] == 1;
-      LoadedEventStory.text = sss.ToString().ToUpper();
+      bool isLoaded = GlobalData.Get().story_open_flag[targetStory.id] == 1;
+      LoadedEventStory.text = isLoaded.ToString().ToUpper();
       
       var targetChapter = getChapter();
 
-      int jjj = 0;
+      int clearCount = 0;
 		if (mStoryStageId < getChapter().stage_clear_counter.Count) {
-			jjj = getChapter().stage_clear_counter[mStoryStageId];
+			clearCount = getChapter().stage_clear_counter[mStoryStageId];
 		}
 
-      bool ttt = GlobalData.Get().story_open_flag[targetStory.id] == 1 ||
-                 jjj > 0;
+      bool isOpened = GlobalData.Get().story_open_flag[targetStory.id] == 1 ||
+                 clearCount > 0;
 
-      StoryOpened.text = ttt.ToString().ToUpper();
+      StoryOpened.text = isOpened.ToString().ToUpper();
    }
 
    private GlobalData.Chapter getChapter() {
