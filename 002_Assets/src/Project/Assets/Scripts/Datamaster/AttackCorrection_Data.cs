@@ -6,6 +6,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// 攻撃補正
@@ -136,7 +137,7 @@ public class AttackCorrectionData : IMasterData {
 		}
 		string lLocalData = AssetManager.LoadLocalMasterData(FILE_NAME);
 		JSONObject lJsonStrings = new JSONObject(lLocalData);
-
+		mList.Clear();
 		int lCount = lJsonStrings.Count();
 		for (int i = 0; i < lCount; i++){
 			Data lData = this.ParseJsonToData(lJsonStrings[i]);
@@ -154,7 +155,7 @@ public class AttackCorrectionData : IMasterData {
 			id = int.Parse(j.GetField("id").ToString()),
 			attack_type = int.Parse(j.GetField("attack_type").ToString()),
 			move_type = int.Parse(j.GetField("move_type").ToString()),
-			rate = float.Parse(j.GetField("rate").ToString())              
+			rate = float.Parse(j.GetField("rate").ToString(), CultureInfo.InvariantCulture)              
 		};
 		return ret_value;
 	}
