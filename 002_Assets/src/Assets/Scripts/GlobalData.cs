@@ -285,13 +285,13 @@ public class GlobalData
 			} else if (cur is IDictionary) {
 				for (int k = 0; k < v.keys.Count; k++) ((IDictionary)cur)[int.Parse(v.keys[k])] = Value(v.list[k], t.GetGenericArguments()[1]);
 			} else if (cur is IList<int>) {
-				Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-				IList l = t.IsArray ? Array.CreateInstance(e, v.list.Count) : (IList)cur;
-				if (!t.IsArray) l.Clear();
-				for (int k = 0; k < v.list.Count; k++) {
-					if (t.IsArray) l[k] = Value(v.list[k], e); else l.Add(Value(v.list[k], e));
+				List<int> values = v.list.ConvertAll(x => (int)Value(x, typeof(int)));
+				if (t.IsArray) {
+					f.SetValue(o, values.ToArray());
+				} else {
+					((List<int>)cur).Clear();
+					((List<int>)cur).AddRange(values);
 				}
-				f.SetValue(o, l);
 			} else if (cur != null && t.IsClass) {
 				SetFields(cur, v);
 			}
