@@ -18,7 +18,7 @@ public class MissionTypeData
 		BASE_LIFE_LV           = 30004,    // 体力強化
 		BASE_CHARA_COOL_LV     = 30005,    // チャクワンタイム強化
 		BASE_AP_CHARGE_LV      = 30006,    // ストライカー回復強化
-		BASE_AP_MAX_LV         = 30001,    // ストライカー上限強化
+		BASE_AP_MAX_LV         = 30007,    // ストライカー上限強化
 		PLAY_GACHA             = 40000,    // ガチャする（応援する）回数
 		LV_UP_UNIT             = 50001,
 		OVER_LIMIT_UNIT        = 51001,    // 限界突破
